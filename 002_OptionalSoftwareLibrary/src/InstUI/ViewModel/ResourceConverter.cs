@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace InstUI.ViewModel
+{
+    /// <summary>
+    /// Binding converter that looks up a resource string, passed as the converter parameter, in the
+    /// bound dictionary.
+    /// </summary>
+    public class ResourceConverter : IValueConverter
+    {
+        # region IValueConverter メンバ
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // The bound value must be a string dictionary and the parameter a string; anything
+            // else throws an invalid cast.
+            Dictionary<string, string> _value = (Dictionary<string, string>)value;
+            string _param = (string)parameter;
+
+            string _result = null;
+
+            // A missing key returns null instead of throwing, so the bound control shows no text.
+            if (_value.ContainsKey(_param))
+            {
+                _result = _value[_param];
+            }
+
+            return _result;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Converting back hands the string through unchanged.
+            return (string)value;
+        }
+
+        #endregion
+    }
+}
