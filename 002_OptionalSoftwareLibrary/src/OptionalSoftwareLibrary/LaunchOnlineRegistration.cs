@@ -3,7 +3,7 @@
  * LaunchCommon.ProcessRun, which leaves opening it to the shell and skips ProcessRunUrl's browser
  * version check; an empty URL returns false.
  */
-using InstUI.SoftwareInstallLibrary.WebTracking;
+using static InstUI.SoftwareInstallLibrary.WebTracking;
 using UiInfoLib;
 
 namespace OptionalSoftwareLibrary
