@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.IO;
+using UiInfoLib;
+
+namespace SetupCommonLib
+{
+    /// <summary>
+    /// The installer's layered configuration: the series, model and language .dat files and the
+    /// optional exception / Arm / Wpp files, read in the order they are added. A later file
+    /// replaces the values of an earlier one when added with overwrite; a value found nowhere
+    /// reads as an empty string.
+    /// </summary>
+    public class ConfigFileInfo
+    {
+        private static readonly string[] optionalDatKeys = { "ExceptionDat", "ArmDat", "WppDat", "ArmWppDat" };
+
+        private readonly List<KeyValuePair<IniFile, bool>> files = new List<KeyValuePair<IniFile, bool>>();
+
+        public void AddFileInfo(string path, bool overwrite)
+        {
+            files.Add(new KeyValuePair<IniFile, bool>(new IniFile(path), overwrite));
+        }
+
+        /// <summary>
+        /// Adds the .dat files that the wizard chose: SeriesDat, ModelDat and LangDat, then each
+        /// optional file that is listed and present on disk.
+        /// </summary>
+        public void AddUiSelectedParameterInfo(UiSelectedParameter uiParam)
+        {
+            AddFileInfo(uiParam.datFilesInfo["SeriesDat"], true);
+            AddFileInfo(uiParam.datFilesInfo["ModelDat"], true);
+            AddFileInfo(uiParam.datFilesInfo["LangDat"], true);
+            foreach (string key in optionalDatKeys)
+            {
+                if (uiParam.datFilesInfo.ContainsKey(key) && File.Exists(uiParam.datFilesInfo[key]))
+                {
+                    AddFileInfo(uiParam.datFilesInfo[key], true);
+                }
+            }
+        }
+
+        public string this[string section, string key]
+        {
+            get
+            {
+                string result = string.Empty;
+                foreach (KeyValuePair<IniFile, bool> file in files)
+                {
+                    string value = file.Key[section, key];
+                    if (!string.IsNullOrEmpty(value) && (file.Value || string.IsNullOrEmpty(result)))
+                    {
+                        result = value;
+                    }
+                }
+                return result;
+            }
+        }
+    }
+}
