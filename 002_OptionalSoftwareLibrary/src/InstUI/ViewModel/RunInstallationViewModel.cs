@@ -10,7 +10,7 @@ using InstUI.ExportLog;
 using System.ComponentModel;
 using System.Threading;
 using InstUI.Service;
-using Prism.Commands;
+using InstUI.ViewModel;
 using System.Windows.Forms;
 
 namespace InstUI.ViewModel

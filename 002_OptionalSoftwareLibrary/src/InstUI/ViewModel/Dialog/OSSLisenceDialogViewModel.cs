@@ -1,5 +1,5 @@
 using InstUI.Service;
-using Prism.Commands;
+using InstUI.ViewModel;
  
 namespace InstUI.ViewModel.Dialog
 {
