@@ -2,6 +2,7 @@
 # Builds every project and runs the tests under Mono (the README's test command).
 set -eo pipefail
 cd "$(dirname "$0")"
+bash stubs/native/build.sh
 dotnet build tests/Tests.csproj -nologo -v q
 export MONO_IOMAP=all
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)

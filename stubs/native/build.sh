@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds the native stand-ins into stubs/native/bin/*.so; stubs/Stubs.csproj copies them and the
+# dllmap file OptionalSoftwareLibrary.dll.config next to OptionalSoftwareLibrary.dll.
+set -e
+cd "$(dirname "$0")"
+mkdir -p bin
+for c in *.c; do
+    gcc -shared -fPIC -O2 -Wall -o "bin/lib$(basename "$c" .c).so" "$c"
+done
