@@ -46,6 +46,7 @@ namespace InstUI.ViewModel
         public static readonly string CONNECT_RDO_WLAN_OPTION = "CONNECT_RDO_WLAN_OPTION";
         public static readonly string CONNECT_RDO_LAN = "CONNECT_RDO_LAN";
         public static readonly string CONNECT_RDO_LOCAL = "CONNECT_RDO_LOCAL";
+        public static readonly string CONNECT_TXT_NOTES = "CONNECT_TXT_NOTES";
 
         /// <summary>
         /// The second connection page has separate headings for LAN and local connections, chosen
@@ -98,6 +99,7 @@ namespace InstUI.ViewModel
         public static readonly string INSTALL_MSG_USB = "INSTALL_MSG_USB";
         public static readonly string INSTALL_MSG_LAN = "INSTALL_MSG_LAN";
         public static readonly string INSTALL_MSG_WLAN = "INSTALL_MSG_WLAN";
+        public static readonly string INSTALL_MSG_LPT = "INSTALL_MSG_LPT";
         /// <summary>
         /// Standard and custom install radio buttons; the component checkboxes below apply to the
         /// custom choice.
