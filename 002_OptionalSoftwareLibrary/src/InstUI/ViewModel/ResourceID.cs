@@ -244,5 +244,17 @@ namespace InstUI.ViewModel
         public static readonly string PAGE_LANGUAGE_SELECT = "LanguageSelect";
         public static readonly string PAGE_LICENSE_AGREEMENT = "LicenseAgreement";
         public static readonly string PAGE_RUN_INSTALLATION = "RunInstallation";
+
+        /// <summary>リソース名 カットプリントガイド(CutPrintGuideView.xaml)</summary>
+        public static readonly string CUTPRINT_STR_TOP = "CUTPRINT_STR_TOP";
+        /// <summary>
+        /// Also the name of the desktop shortcut that the install process creates for the guide.
+        /// </summary>
+        public static readonly string CUTPRINT_STR_LINK = "CUTPRINT_STR_LINK";
+
+        /// <summary>
+        /// Error text of a failed install; the complete page shows it instead of the finish text.
+        /// </summary>
+        public static readonly string MSG_ERR_INSTALL = "MSG_ERR_INSTALL";
     }
 }

@@ -1,0 +1,82 @@
+/*
+ * Backs the last page. It shows whether the installation went through, judged by the exit code
+ * the installation page sets on a failure (0 means every feature installed), and starts the
+ * options chosen on the launch settings page once. Next shows the finish label here and closes
+ * the wizard; Back and Cancel are not offered.
+ */
+using System;
+using System.Collections.Generic;
+using InstUI.ExportLog;
+using OptionalSoftwareLibrary;
+
+namespace InstUI.ViewModel
+{
+    class CompletedInstallationViewModel : PageViewModelBase
+    {
+        private string _text;
+        private string _resultText;
+        /// <summary>
+        /// Set on the first visit, so the chosen options are not started twice.
+        /// </summary>
+        private bool _launched = false;
+
+        public CompletedInstallationViewModel(Step step)
+            : base(step)
+        {
+        }
+
+        public override void InitPage(Dictionary<string, string> settingPath)
+        {
+            ExportLogManager.WriteLog(">>>>> Completed Installation Page >>>>>");
+
+            Text = MainViewModel.ResourceProvider.GetResource(ResourceID.COMPLETE_STR_TOP);
+            if (Environment.ExitCode == 0)
+            {
+                ResultText = MainViewModel.ResourceProvider.GetResource(ResourceID.COMPLETE_STR_FINISH);
+            }
+            else
+            {
+                ResultText = MainViewModel.ResourceProvider.GetResource(ResourceID.MSG_ERR_INSTALL);
+            }
+            ExportLogManager.WriteLog("      Installation result : " + Environment.ExitCode);
+
+            if (!_launched)
+            {
+                // Each launcher checks its own flag from the launch settings page and its link.
+                LaunchOmniJoinLauncher.Run(MainViewModel.SelectedParam);
+                LaunchDiagnosisUrl.Run(MainViewModel.SelectedParam);
+                _launched = true;
+            }
+        }
+
+        public override bool CanPrevious()
+        {
+            return false;
+        }
+
+        public override bool CanCancel()
+        {
+            return false;
+        }
+
+        public string Text
+        {
+            get { return _text; }
+            set
+            {
+                _text = value;
+                RaisePropertyChanged("Text");
+            }
+        }
+
+        public string ResultText
+        {
+            get { return _resultText; }
+            set
+            {
+                _resultText = value;
+                RaisePropertyChanged("ResultText");
+            }
+        }
+    }
+}
