@@ -9,7 +9,9 @@ namespace SearchDeviceLib
     {
         LOCAL = 1,
         LAN = 2,
-        WLAN = 4
+        WLAN = 4,
+        /// <summary>Wired or wireless: the targeted search by address asks the network only.</summary>
+        NETWORK = LAN | WLAN
     }
 
     public class DeviceInfo
