@@ -14,7 +14,7 @@ using UiInfoLib;
 
 namespace InstUI.ViewModel
 {
-    internal class FeatureSelectViewModel : PageViewModelBase
+    internal partial class FeatureSelectViewModel : PageViewModelBase
     {
         /// <summary>
         /// Bit values of a feature's setting: VISIBILITY (1) puts it in the visible list and CHECK

@@ -35,7 +35,7 @@ namespace InstUI.ViewModel
     /// object, so InitPage must run before ExitPage or FeatureDependencyCheck, which read the data
     /// file paths and lists it sets up.
     /// </summary>
-    class FeatureSelectViewModel : PageViewModelBase
+    partial class FeatureSelectViewModel : PageViewModelBase
     {
         private static class InConstants
         {
