@@ -76,6 +76,9 @@ namespace UiInfoLib
 
         public FirmUpdateCheck.FirmUpdate.ServiceReturn firmUpdateServiceResult;
 
+        /// <summary>What the subscription service answered for the model at the end of the install.</summary>
+        public InstUI.SoftwareInstallLibrary.Subscription.SubscriptionReturn subscriptionParam;
+
         public OSInfo osInfo = new OSInfo();
 
         /// <summary>True when the installer supports the LPR port (bit 8 of InstUI.ini's Interface).</summary>
@@ -195,6 +198,12 @@ namespace UiInfoLib
                 return UiSelectedParameterConstants.RollOrLiberty.LIBERTY;
             }
             return UiSelectedParameterConstants.RollOrLiberty.NONE;
+        }
+
+        /// <summary>True when the chosen device's .dat files offer the feature.</summary>
+        public bool IsSupportedFeature(string featureName)
+        {
+            return SoftwareInstallLib.FeatureSelect.EnumrateTargetFeature(this).ContainsKey(featureName);
         }
 
         public bool IsODM()

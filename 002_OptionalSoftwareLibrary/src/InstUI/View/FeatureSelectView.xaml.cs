@@ -8,9 +8,9 @@ namespace InstUI.View
     /// View of FeatureSelectViewModel. A click on a feature check box applies the dependency
     /// rules to the other entries.
     /// </summary>
-    public partial class FeatureSelect : UserControl
+    public partial class FeatureSelectView : UserControl
     {
-        public FeatureSelect()
+        public FeatureSelectView()
         {
             InitializeComponent();
         }
