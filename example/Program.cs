@@ -1,13 +1,106 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using SoftwareInstallLib;
+using UiInfoLib;
 
 namespace Example
 {
+    /// <summary>
+    /// Runs one library job from the command line, with a UiSelectedParameter built the way the
+    /// wizard fills it (device, .dat files, model key), and prints what the call returned.
+    /// </summary>
     class Program
     {
+        const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
+            + "  options: --series <dat> --model <dat> --lang <dat> --modelname <name> --ip <address> --node <name> --usbport <port>";
+
         static int Main(string[] args)
         {
-            Console.WriteLine("usage: Example.exe install|launch|firmcheck|mib|removehelp ...");
+            Dictionary<string, string> options = new Dictionary<string, string>();
+            List<string> words = new List<string>();
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i].StartsWith("--") && i + 1 < args.Length)
+                {
+                    options[args[i].Substring(2)] = args[++i];
+                }
+                else
+                {
+                    words.Add(args[i]);
+                }
+            }
+            if (words.Count < 1)
+            {
+                Console.WriteLine(Usage);
+                return 1;
+            }
+
+            UiSelectedParameter param = BuildParameter(options);
+            try
+            {
+                return Run(words, param);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(words[0] + " failed: " + (ex.InnerException ?? ex).GetType().Name + " " + (ex.InnerException ?? ex).Message);
+                return 2;
+            }
+        }
+
+        static int Run(List<string> words, UiSelectedParameter param)
+        {
+            switch (words[0])
+            {
+                case "install":
+                    param.featureSelected.Add(words[1]);
+                    Console.WriteLine("Install " + words[1] + ": " + new SoftwareInstallProcessFactory(param).Create(words[1]).Install());
+                    return 0;
+                case "launch":
+                    Type launcher = typeof(OptionalSoftwareLibrary.LaunchCommon).Assembly.GetType("OptionalSoftwareLibrary." + words[1], true);
+                    MethodInfo run = launcher.GetMethod("Run", new[] { typeof(UiSelectedParameter) });
+                    Console.WriteLine("Run " + words[1] + ": " + run.Invoke(null, new object[] { param }));
+                    return 0;
+                case "firmcheck":
+                    FirmUpdateCheck.FirmUpdate.ServiceReturn result = new FirmUpdateCheck.FirmUpdate.FirmUpdateService().DownloadFirmUpdateTool(param.modelIFKey).Result;
+                    Console.WriteLine("Firmware update check: " + (result.succeed ? "update tool at " + result.toolPath : "no update" + (result.e != null ? " (" + result.e.Message + ")" : "")));
+                    return 0;
+                case "mib":
+                    int value = words[1] == "set" ? int.Parse(words[4]) : 0;
+                    int code = words[1] == "set" ? MIB.BrMIBCommunication.SetRequest(words[2], words[3], value) : MIB.BrMIBCommunication.GetRequest(words[2], words[3], ref value);
+                    Console.WriteLine("MIB " + words[1] + " " + words[3] + ": code " + code + ", value " + value);
+                    return 0;
+                case "removehelp":
+                    FendaTix.RemoveBrotherHelp.RemoveReg(words[1]);
+                    if (words.Count > 2)
+                    {
+                        FendaTix.RemoveBrotherHelp.RemoveAutorunReg(words[2]);
+                    }
+                    Console.WriteLine("Removed help registration " + words[1]);
+                    return 0;
+            }
+            Console.WriteLine(Usage);
             return 1;
+        }
+
+        static UiSelectedParameter BuildParameter(Dictionary<string, string> options)
+        {
+            UiSelectedParameter param = new UiSelectedParameter();
+            string value;
+            param.deviceInfo.modelName = options.TryGetValue("modelname", out value) ? value : string.Empty;
+            param.deviceInfo.ipAddress = options.TryGetValue("ip", out value) ? value : string.Empty;
+            param.deviceInfo.nodeName = options.TryGetValue("node", out value) ? value : string.Empty;
+            param.deviceInfo.usbPort = options.TryGetValue("usbport", out value) ? value : string.Empty;
+            param.Interface = string.IsNullOrEmpty(param.deviceInfo.ipAddress) && string.IsNullOrEmpty(param.deviceInfo.nodeName) ? UiSelectedParameterConstants.USB_INTERFACE : UiSelectedParameterConstants.NETWORK_INTERFACE;
+            foreach (string kind in new[] { "series", "model", "lang" })
+            {
+                if (options.TryGetValue(kind, out value))
+                {
+                    param.datFilesInfo[char.ToUpper(kind[0]) + kind.Substring(1) + "Dat"] = value;
+                }
+            }
+            param.modelIFKey = new BrMfInfoRegistry().SetModelIFKey(param.deviceInfo);
+            return param;
         }
     }
 }

@@ -1,9 +1,9 @@
 /*
  * Stand-in for the maker's FirmwareUpdateCheckLib, which asks the device for its firmware versions,
  * asks the firmware server for the latest ones and downloads/starts the update tool.
- * Device: FIRMUPDATE_DEVICE (default FirmDevice.txt next to this assembly), lines
+ * Device: FIRMUPDATE_DEVICE (default FirmDevice.txt next to this assembly), tab-separated lines
  *   "modelIFKey model firmId currentVersion".
- * Server: FIRMUPDATE_SERVER = file path or http://127.0.0.1:port/... (asked with ?model=...), lines
+ * Server: FIRMUPDATE_SERVER = file path or http://127.0.0.1:port/... (asked with ?model=...), tab-separated lines
  *   "model firmId latestVersion downloaderURL". The downloader URL may be http://, file:// or a path.
  */
 using System;
@@ -90,7 +90,7 @@ namespace FirmwareUpdateCheckLib
 
         private static IEnumerable<string[]> Rows(string text, int columns)
         {
-            return text.Split('\n').Select(l => l.Split('#')[0].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)).Where(r => r.Length >= columns);
+            return text.Split('\n').Select(l => l.Split('#')[0].TrimEnd('\r').Split(new[] { '\t' }, StringSplitOptions.RemoveEmptyEntries)).Where(r => r.Length >= columns);
         }
     }
 }
@@ -125,7 +125,7 @@ namespace FirmwareUpdateCheckLib.UpdateTool.Download
         /// <summary>Downloads the tool into %TEMP%\FirmUpdateTool and returns its path.</summary>
         public async Task<string> DownloadAsync(string url, Action<int> progress, CancellationToken? cancellationToken)
         {
-            var uri = new Uri(url);
+            var uri = Uri.IsWellFormedUriString(url, UriKind.Absolute) ? new Uri(url) : new Uri(Path.GetFullPath(url));
             string dir = Path.Combine(Path.GetTempPath(), "FirmUpdateTool");
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, Path.GetFileName(uri.LocalPath));
