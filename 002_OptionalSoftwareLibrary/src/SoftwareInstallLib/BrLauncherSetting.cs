@@ -31,7 +31,7 @@ namespace SoftwareInstallLib
 
             var ini = new SetupCommonLib.IniFile(Path.Combine(Path.GetDirectoryName(launcherPath), INI_NAME));
             using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (RegistryKey key = baseKey.OpenSubKey(@"SOFTWARE\Brother\BrMfInfo\" + uiParam.modelIFKey))
+            using (RegistryKey key = baseKey.OpenSubKey(BrMfInfoRegistry.BRMFINFO_REGKEY + @"\" + uiParam.modelIFKey))
             {
                 foreach (string name in key.GetValueNames())
                 {

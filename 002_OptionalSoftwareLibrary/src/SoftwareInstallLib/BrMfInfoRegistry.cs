@@ -14,7 +14,7 @@ namespace SoftwareInstallLib
     /// </summary>
     public class BrMfInfoRegistry
     {
-        private const string BRMFINFO_REGKEY = @"SOFTWARE\Brother\BrMfInfo";
+        internal const string BRMFINFO_REGKEY = @"SOFTWARE\Brother\BrMfInfo";
 
         /// <summary>The value, or null when the device or value is not registered.</summary>
         public string GetBrMfInfoValue(string modelIFKey, string name)
@@ -84,7 +84,7 @@ namespace SoftwareInstallLib
             }
 
             using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (RegistryKey key = baseKey.OpenSubKey(@"SOFTWARE\" + company + @"\InstalledFeature\" + modelIFKey))
+            using (RegistryKey key = baseKey.OpenSubKey(InstalledInformationRegistry.StatusKey(company, modelIFKey)))
             {
                 if (key == null)
                 {

@@ -75,7 +75,7 @@ namespace SoftwareInstallLib
             BrMfInfoRegistry brMfInfo = new BrMfInfoRegistry();
             InstalledInformationRegistry installed = new InstalledInformationRegistry();
             using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (RegistryKey devices = baseKey.OpenSubKey(@"SOFTWARE\Brother\BrMfInfo"))
+            using (RegistryKey devices = baseKey.OpenSubKey(BrMfInfoRegistry.BRMFINFO_REGKEY))
             {
                 foreach (string modelIFKey in devices == null ? new string[0] : devices.GetSubKeyNames())
                 {

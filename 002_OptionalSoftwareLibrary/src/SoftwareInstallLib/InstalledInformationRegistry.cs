@@ -32,7 +32,7 @@ namespace SoftwareInstallLib
             HandleRegistry.SetLocalMachineRegistryValue(StatusKey(companyKey, modelIFKey), featureKey, status);
         }
 
-        private static string StatusKey(string companyKey, string modelIFKey)
+        internal static string StatusKey(string companyKey, string modelIFKey)
         {
             return @"SOFTWARE\" + companyKey + @"\InstalledFeature\" + modelIFKey;
         }
