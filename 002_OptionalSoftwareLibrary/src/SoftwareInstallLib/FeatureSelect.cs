@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using SetupCommonLib;
 using UiInfoLib;
 
@@ -11,8 +10,6 @@ namespace SoftwareInstallLib
     /// </summary>
     public static class FeatureSelect
     {
-        private static readonly string[] datKeys = { "SeriesDat", "ModelDat", "LangDat", "ExceptionDat", "ArmDat", "WppDat", "ArmWppDat" };
-
         /// <summary>
         /// Returns each feature key of the FeatureU section (a device with neither address nor node
         /// name) or the FeatureL section (a network device) with its parameter: bit 1 shown in the
@@ -30,20 +27,12 @@ namespace SoftwareInstallLib
             configData.AddUiSelectedParameterInfo(uiParam);
 
             Dictionary<string, int> features = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-            foreach (string datKey in datKeys)
+            foreach (string featureKey in configData.EnumKeys(section))
             {
-                string path;
-                if (!uiParam.datFilesInfo.TryGetValue(datKey, out path) || !File.Exists(path))
+                int parameter;
+                if (int.TryParse(configData[section, featureKey], out parameter))
                 {
-                    continue;
-                }
-                foreach (string featureKey in new IniFile(path).EnumKeyValues(section).Keys)
-                {
-                    int parameter;
-                    if (!features.ContainsKey(featureKey) && int.TryParse(configData[section, featureKey], out parameter))
-                    {
-                        features.Add(featureKey, parameter);
-                    }
+                    features.Add(featureKey, parameter);
                 }
             }
             return features;
