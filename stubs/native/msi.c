@@ -3,12 +3,17 @@
  * (ProductCode, ProductName, ProductVersion, UpgradeCode, ...). Installing records the product as
  * "ProductCode<TAB>UpgradeCode<TAB>ProductVersion<TAB>ProductName" in the products file named by
  * MSI_PRODUCTS (default msi-products.txt in the temp dir); queries answer from it and removing a
- * product deletes its line. Results are Windows Installer error codes.
+ * product deletes its line. A package's "Registry=Key|Name|Value" lines are its registry table:
+ * installing writes each string value through the running Mono's Microsoft.Win32.Registry, with
+ * [SourceDir] in the value replaced by the package's folder. Results are Windows Installer error
+ * codes.
  */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <mono/jit/jit.h>
+#include <mono/metadata/appdomain.h>
 
 #define ERROR_SUCCESS 0
 #define ERROR_INVALID_HANDLE 6
@@ -120,6 +125,31 @@ static void rewrite_products(const char *code, const char *record)
     rename(temp, path);
 }
 
+/* Writes the package's Registry lines through Registry.SetValue(key, name, value). */
+static void write_registry(const char *text, const char *packagePath)
+{
+    char line[4096], value[8192], sourceDir[4096];
+    MonoMethod *setValue = mono_class_get_method_from_name(
+        mono_class_from_name(mono_get_corlib(), "Microsoft.Win32", "Registry"), "SetValue", 3);
+    snprintf(sourceDir, sizeof sourceDir, "%.*s", (int)(strrchr(packagePath, '/') ? strrchr(packagePath, '/') - packagePath + 1 : 0), packagePath);
+    for (const char *next = text; next && *next; next = strchr(next, '\n') ? strchr(next, '\n') + 1 : NULL)
+    {
+        char *key = line, *name, *data, *dir;
+        snprintf(line, sizeof line, "%.*s", (int)strcspn(next, "\r\n"), next);
+        if (strncmp(line, "Registry=", 9) != 0 || !(name = strchr(key += 9, '|')) || !(data = strchr(name + 1, '|')))
+            continue;
+        *name++ = *data++ = '\0';
+        dir = strstr(data, "[SourceDir]");
+        if (dir)
+            snprintf(value, sizeof value, "%.*s%s%s", (int)(dir - data), data, sourceDir, dir + 11);
+        else
+            snprintf(value, sizeof value, "%s", data);
+        MonoDomain *domain = mono_domain_get();
+        void *args[] = { mono_string_new(domain, key), mono_string_new(domain, name), mono_string_new(domain, value) };
+        mono_runtime_invoke(setValue, NULL, args, NULL);
+    }
+}
+
 static void write_log(const char *action, const char *what, unsigned result)
 {
     FILE *f = logFile[0] ? fopen(logFile, "a") : NULL;
@@ -169,14 +199,15 @@ unsigned MsiInstallProduct(const char *packagePath, const char *commandLine)
         package_property(text, "UpgradeCode", upgrade, sizeof upgrade);
         package_property(text, "ProductVersion", version, sizeof version);
         package_property(text, "ProductName", name, sizeof name);
-        free(text);
         if (!code[0])
             result = ERROR_INSTALL_PACKAGE_INVALID;
         else
         {
             snprintf(record, sizeof record, "%s\t%s\t%s\t%s\n", code, upgrade, version, name);
             rewrite_products(code, record);
+            write_registry(text, packagePath);
         }
+        free(text);
     }
     write_log("Install", packagePath ? packagePath : "", result);
     return result;
