@@ -13,15 +13,21 @@ namespace Example
     class Program
     {
         const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
-            + "  options: --series <dat> --model <dat> --lang <dat> --modelname <name> --ip <address> --node <name> --usbport <port>";
+            + "  options: --series <dat> --model <dat> --lang <dat> --modelname <name> --serial <number> --ip <address> --node <name> --usbport <port>\n"
+            + "           --reg <Name>=<Value> (repeatable) writes a BrMfInfo value of the device first, as the install processes that need the wizard's resources do";
 
         static int Main(string[] args)
         {
             Dictionary<string, string> options = new Dictionary<string, string>();
             List<string> words = new List<string>();
+            List<string> values = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
-                if (args[i].StartsWith("--") && i + 1 < args.Length)
+                if (args[i] == "--reg" && i + 1 < args.Length)
+                {
+                    values.Add(args[++i]);
+                }
+                else if (args[i].StartsWith("--") && i + 1 < args.Length)
                 {
                     options[args[i].Substring(2)] = args[++i];
                 }
@@ -37,6 +43,10 @@ namespace Example
             }
 
             UiSelectedParameter param = BuildParameter(options);
+            foreach (string value in values)
+            {
+                new BrMfInfoRegistry().WriteRegStringData(value.Substring(0, value.IndexOf('=')), value.Substring(value.IndexOf('=') + 1), param.modelIFKey);
+            }
             try
             {
                 return Run(words, param);
@@ -58,8 +68,15 @@ namespace Example
                     return 0;
                 case "launch":
                     Type launcher = typeof(OptionalSoftwareLibrary.LaunchCommon).Assembly.GetType("OptionalSoftwareLibrary." + words[1], true);
-                    MethodInfo run = launcher.GetMethod("Run", new[] { typeof(UiSelectedParameter) });
-                    Console.WriteLine("Run " + words[1] + ": " + run.Invoke(null, new object[] { param }));
+                    // Launchers have Run(UiSelectedParameter); CDLabeler has Install(UiSelectedParameter), VCRuntime RuntimeInstall().
+                    MethodInfo run = launcher.GetMethod("Run", new[] { typeof(UiSelectedParameter) }) ?? launcher.GetMethod("Install", new[] { typeof(UiSelectedParameter) });
+                    object[] arguments = { param };
+                    if (run == null)
+                    {
+                        run = launcher.GetMethod("RuntimeInstall", Type.EmptyTypes);
+                        arguments = null;
+                    }
+                    Console.WriteLine(run.Name + " " + words[1] + ": " + run.Invoke(null, arguments));
                     return 0;
                 case "firmcheck":
                     FirmUpdateCheck.FirmUpdate.ServiceReturn result = new FirmUpdateCheck.FirmUpdate.FirmUpdateService().DownloadFirmUpdateTool(param.modelIFKey).Result;
@@ -88,6 +105,7 @@ namespace Example
             UiSelectedParameter param = new UiSelectedParameter();
             string value;
             param.deviceInfo.modelName = options.TryGetValue("modelname", out value) ? value : string.Empty;
+            param.deviceInfo.serialNumber = options.TryGetValue("serial", out value) ? value : string.Empty;
             param.deviceInfo.ipAddress = options.TryGetValue("ip", out value) ? value : string.Empty;
             param.deviceInfo.nodeName = options.TryGetValue("node", out value) ? value : string.Empty;
             param.deviceInfo.usbPort = options.TryGetValue("usbport", out value) ? value : string.Empty;

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
@@ -9,9 +11,17 @@ namespace SetupCommonLib
     /// </summary>
     public static class FileFolderOperation
     {
-        /// <summary>Gives Everyone full control of the file.</summary>
+        [DllImport("libc", SetLastError = true)]
+        private static extern int chmod(string path, int mode);
+
+        /// <summary>Gives Everyone full control of the file; where there are no ACLs (Mono on Unix), read and write through the file mode.</summary>
         public static void FileAccessControlEveryone(string filePath)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                chmod(filePath, Convert.ToInt32("666", 8));
+                return;
+            }
             FileSecurity security = File.GetAccessControl(filePath);
             security.AddAccessRule(new FileSystemAccessRule(
                 new SecurityIdentifier(WellKnownSidType.WorldSid, null),

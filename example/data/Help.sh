@@ -1,3 +1,0 @@
-#!/bin/sh
-# Stands in for the installed help program.
-echo "help program started $*"
