@@ -12,7 +12,7 @@ namespace Example
     /// </summary>
     class Program
     {
-        const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
+        const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | updatecheck | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
             + "  options: --series <dat> --model <dat> --lang <dat> --modelname <name> --serial <number> --ip <address> --node <name> --usbport <port>\n"
             + "           --reg <Name>=<Value> (repeatable) writes a BrMfInfo value of the device first, as the install processes that need the wizard's resources do";
 
@@ -81,6 +81,10 @@ namespace Example
                 case "firmcheck":
                     FirmUpdateCheck.FirmUpdate.ServiceReturn result = new FirmUpdateCheck.FirmUpdate.FirmUpdateService().DownloadFirmUpdateTool(param.modelIFKey).Result;
                     Console.WriteLine("Firmware update check: " + (result.succeed ? "update tool at " + result.toolPath : "no update" + (result.e != null ? " (" + result.e.Message + ")" : "")));
+                    return 0;
+                case "updatecheck":
+                    var update = OptionalSoftwareLibrary.iPrintAndScan.CheckUpdateExists(param).Result;
+                    Console.WriteLine("iPrint&Scan update check: " + update.Result + (update.LatestVersion != null ? ", latest " + update.LatestVersion : ""));
                     return 0;
                 case "mib":
                     int value = words[1] == "set" ? int.Parse(words[4]) : 0;

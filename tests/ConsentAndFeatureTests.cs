@@ -14,7 +14,7 @@ public class ConsentAndFeatureTests
     public async Task ConsentIsRecordedByTheServerAndFailsWhenItIsOutOfReach()
     {
         string file = Path.GetTempFileName();
-        var device = new DeviceInfo { modelName = "MFC-T1", serialNumber = "E12345" };
+        var device = new DeviceInfo { modelName = "Model-T1", serialNumber = "E12345" };
         try
         {
             Environment.SetEnvironmentVariable("LAMGMT_CONSENT_FILE", null);
@@ -23,7 +23,7 @@ public class ConsentAndFeatureTests
             Environment.SetEnvironmentVariable("LAMGMT_CONSENT_FILE", file);
             Assert.Equal(LAMgmtResultCode.Success, (await new LAMgmtService(device, 1041, false, true).TrySendAgreementAsync()).ResultCode);
             string line = File.ReadAllText(file);
-            Assert.Contains("model=MFC-T1\tserial=E12345\tlang=1041\t", line);
+            Assert.Contains("model=Model-T1\tserial=E12345\tlang=1041\t", line);
             Assert.Contains("agreed=True\tsilent=False", line);
         }
         finally

@@ -9,12 +9,12 @@ public class RemoveBrotherHelpTests
     public void RemovesOnlyTheNamedRegistrationAndAutorunEntry()
     {
         string store = Path.GetTempFileName();
-        File.WriteAllText(store, "Reg\tMFC-A LAN\tMFC-A\nReg\tMFC-B USB\tMFC-B\nAutorun\t/opt/help/BrHelp.exe\n");
+        File.WriteAllText(store, "Reg\tModel-A LAN\tModel-A\nReg\tModel-B USB\tModel-B\nAutorun\t/opt/help/BrHelp.exe\n");
         Environment.SetEnvironmentVariable("BRHELPREG_STORE", store);
 
-        RemoveBrotherHelp.RemoveReg("MFC-A LAN");
+        RemoveBrotherHelp.RemoveReg("Model-A LAN");
         RemoveBrotherHelp.RemoveAutorunReg("/opt/help/BrHelp.exe");
 
-        Assert.Equal(new[] { "Reg\tMFC-B USB\tMFC-B" }, File.ReadAllLines(store));
+        Assert.Equal(new[] { "Reg\tModel-B USB\tModel-B" }, File.ReadAllLines(store));
     }
 }

@@ -24,7 +24,7 @@ namespace SearchDeviceLib
             return true;
         }
 
-        /// <summary>The USB device with that vendor and product ID (as listed, e.g. VID_04F9 and PID_0001).</summary>
+        /// <summary>The USB device with that vendor and product ID (as listed, e.g. VID_FFFF and PID_0001).</summary>
         internal static bool ReenumrateUsb(string className, string vendorId, string productId, params string[] arguments)
         {
             Func<DeviceInfo, bool> match = d => string.Equals(d.venderId, vendorId, StringComparison.OrdinalIgnoreCase)

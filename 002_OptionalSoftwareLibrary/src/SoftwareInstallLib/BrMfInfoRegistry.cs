@@ -35,7 +35,7 @@ namespace SoftwareInstallLib
 
         /// <summary>
         /// The device's key: its model name with " LAN" for a network device (node name or IP
-        /// address known) or " USB" otherwise, e.g. "MFC-A LAN".
+        /// address known) or " USB" otherwise, e.g. "Model-A LAN".
         /// </summary>
         public string SetModelIFKey(DeviceInfo deviceInfo)
         {
