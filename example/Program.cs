@@ -12,8 +12,8 @@ namespace Example
     /// </summary>
     class Program
     {
-        const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | updatecheck | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
-            + "  options: --series <dat> --model <dat> --lang <dat> --modelname <name> --serial <number> --ip <address> --node <name> --usbport <port>\n"
+        const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | updatecheck | buttonreg | devices | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
+            + "  options: --series <dat> --model <dat> --lang <dat> --device <n from devices> --modelname <name> --serial <number> --ip <address> --node <name> --usbport <port>\n"
             + "           --reg <Name>=<Value> (repeatable) writes a BrMfInfo value of the device first, as the install processes that need the wizard's resources do";
 
         static int Main(string[] args)
@@ -86,6 +86,17 @@ namespace Example
                     var update = OptionalSoftwareLibrary.iPrintAndScan.CheckUpdateExists(param).Result;
                     Console.WriteLine("iPrint&Scan update check: " + update.Result + (update.LatestVersion != null ? ", latest " + update.LatestVersion : ""));
                     return 0;
+                case "buttonreg":
+                    var registration = new InstUI.SoftwareInstallLibrary.ButtonRegistrationManager().ButtonRegistration(param.deviceInfo);
+                    Console.WriteLine("Button registration: " + registration.ProccessResult + ", " + registration.ErrorCode);
+                    return 0;
+                case "devices":
+                    List<SearchDeviceLib.DeviceInfo> found = SearchDevices();
+                    for (int i = 0; i < found.Count; i++)
+                    {
+                        Console.WriteLine(i + ": " + found[i].modelName + " usb=" + found[i].usbPort + " ip=" + found[i].ipAddress + " node=" + found[i].nodeName + " serial=" + found[i].serialNumber);
+                    }
+                    return 0;
                 case "mib":
                     int value = words[1] == "set" ? int.Parse(words[4]) : 0;
                     int code = words[1] == "set" ? MIB.BrMIBCommunication.SetRequest(words[2], words[3], value) : MIB.BrMIBCommunication.GetRequest(words[2], words[3], ref value);
@@ -104,15 +115,26 @@ namespace Example
             return 1;
         }
 
+        /// <summary>The devices of the models in the wizard's modellist.dat on every interface, as the device page searches them.</summary>
+        static List<SearchDeviceLib.DeviceInfo> SearchDevices()
+        {
+            string modelList = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "modellist.dat");
+            return SearchDeviceLib.SearchDevice.EnumrateDevice(modelList, false, SearchDeviceLib.ConnectType.LOCAL | SearchDeviceLib.ConnectType.NETWORK, 5, false, false);
+        }
+
         static UiSelectedParameter BuildParameter(Dictionary<string, string> options)
         {
             UiSelectedParameter param = new UiSelectedParameter();
             string value;
-            param.deviceInfo.modelName = options.TryGetValue("modelname", out value) ? value : string.Empty;
-            param.deviceInfo.serialNumber = options.TryGetValue("serial", out value) ? value : string.Empty;
-            param.deviceInfo.ipAddress = options.TryGetValue("ip", out value) ? value : string.Empty;
-            param.deviceInfo.nodeName = options.TryGetValue("node", out value) ? value : string.Empty;
-            param.deviceInfo.usbPort = options.TryGetValue("usbport", out value) ? value : string.Empty;
+            if (options.TryGetValue("device", out value))
+            {
+                param.deviceInfo = SearchDevices()[int.Parse(value)];
+            }
+            param.deviceInfo.modelName = options.TryGetValue("modelname", out value) ? value : param.deviceInfo.modelName;
+            param.deviceInfo.serialNumber = options.TryGetValue("serial", out value) ? value : param.deviceInfo.serialNumber;
+            param.deviceInfo.ipAddress = options.TryGetValue("ip", out value) ? value : param.deviceInfo.ipAddress;
+            param.deviceInfo.nodeName = options.TryGetValue("node", out value) ? value : param.deviceInfo.nodeName;
+            param.deviceInfo.usbPort = options.TryGetValue("usbport", out value) ? value : param.deviceInfo.usbPort;
             param.Interface = string.IsNullOrEmpty(param.deviceInfo.ipAddress) && string.IsNullOrEmpty(param.deviceInfo.nodeName) ? UiSelectedParameterConstants.USB_INTERFACE : UiSelectedParameterConstants.NETWORK_INTERFACE;
             foreach (string kind in new[] { "series", "model", "lang" })
             {

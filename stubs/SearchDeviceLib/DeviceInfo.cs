@@ -23,7 +23,8 @@ namespace SearchDeviceLib
         public string serialNumber = string.Empty;
         public string usbPort = string.Empty;
         public string ipMethod = string.Empty;
-        public string venderId = string.Empty;
-        public string productId = string.Empty;
+        /// <summary>USB vendor and product ID, e.g. VID_FFFF and PID_0001; null for a device found on the network.</summary>
+        public string venderId;
+        public string productId;
     }
 }

@@ -40,7 +40,7 @@ namespace SearchDeviceLib
                 var info = new DeviceInfo
                 {
                     modelName = f[1], nodeName = f[2], ipAddress = f[3], macAddress = f[4], serialNumber = f[5],
-                    usbPort = f[6], ipMethod = f[7], venderId = f[8], productId = f[9]
+                    usbPort = f[6], ipMethod = f[7], venderId = f[8].Length > 0 ? f[8] : null, productId = f[9].Length > 0 ? f[9] : null
                 };
                 devices.Add((i, (ConnectType)Enum.Parse(typeof(ConnectType), f[0], true), info));
             }
