@@ -13,7 +13,7 @@ namespace Example
     class Program
     {
         const string Usage = "usage: Example.exe install <FeatureKey> | launch <Launcher> | firmcheck | updatecheck | buttonreg | devices | mib get <dest> <oid> | mib set <dest> <oid> <value> | removehelp <section> [autorun path]\n"
-            + "  options: --series <dat> --model <dat> --lang <dat> --device <n from devices> --modelname <name> --serial <number> --ip <address> --node <name> --usbport <port>\n"
+            + "  options: --series <dat> --model <dat> --lang <dat> --device <n from devices> --modelname <name> --serial <number> --omnijoin <0|1> --ip <address> --node <name> --usbport <port>\n"
             + "           --reg <Name>=<Value> (repeatable) writes a BrMfInfo value of the device first, as the install processes that need the wizard's resources do";
 
         static int Main(string[] args)
@@ -135,6 +135,7 @@ namespace Example
             param.deviceInfo.ipAddress = options.TryGetValue("ip", out value) ? value : param.deviceInfo.ipAddress;
             param.deviceInfo.nodeName = options.TryGetValue("node", out value) ? value : param.deviceInfo.nodeName;
             param.deviceInfo.usbPort = options.TryGetValue("usbport", out value) ? value : param.deviceInfo.usbPort;
+            param.RunOmnijoin = options.TryGetValue("omnijoin", out value) && value == "1";
             param.Interface = string.IsNullOrEmpty(param.deviceInfo.ipAddress) && string.IsNullOrEmpty(param.deviceInfo.nodeName) ? UiSelectedParameterConstants.USB_INTERFACE : UiSelectedParameterConstants.NETWORK_INTERFACE;
             foreach (string kind in new[] { "series", "model", "lang" })
             {
