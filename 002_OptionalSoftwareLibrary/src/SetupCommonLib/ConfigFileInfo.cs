@@ -22,14 +22,19 @@ namespace SetupCommonLib
         }
 
         /// <summary>
-        /// Adds the .dat files that the wizard chose: SeriesDat, ModelDat and LangDat, then each
-        /// optional file that is listed and present on disk.
+        /// Adds the .dat files that the wizard chose so far: SeriesDat, ModelDat and LangDat (before
+        /// the feature page only LangDat is chosen), then each optional file that is listed and
+        /// present on disk.
         /// </summary>
         public void AddUiSelectedParameterInfo(UiSelectedParameter uiParam)
         {
-            AddFileInfo(uiParam.datFilesInfo["SeriesDat"], true);
-            AddFileInfo(uiParam.datFilesInfo["ModelDat"], true);
-            AddFileInfo(uiParam.datFilesInfo["LangDat"], true);
+            foreach (string key in new[] { "SeriesDat", "ModelDat", "LangDat" })
+            {
+                if (uiParam.datFilesInfo.ContainsKey(key))
+                {
+                    AddFileInfo(uiParam.datFilesInfo[key], true);
+                }
+            }
             foreach (string key in optionalDatKeys)
             {
                 if (uiParam.datFilesInfo.ContainsKey(key) && File.Exists(uiParam.datFilesInfo[key]))

@@ -68,7 +68,7 @@ namespace SetupCommonLib
             using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
             using (RegistryKey key = baseKey.OpenSubKey(keyName))
             {
-                if (key == null || key.GetValueKind(valueName) != RegistryValueKind.DWord)
+                if (key == null || key.GetValue(valueName) == null || key.GetValueKind(valueName) != RegistryValueKind.DWord)
                 {
                     return false;
                 }
