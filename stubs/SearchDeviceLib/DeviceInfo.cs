@@ -14,15 +14,19 @@ namespace SearchDeviceLib
         NETWORK = LAN | WLAN
     }
 
-    public class DeviceInfo
+    /// <summary>
+    /// A value type: a copy is changed and handed on as the chosen device, and a DeviceInfo that
+    /// is never set (or a search that finds nothing) reads with a null modelName.
+    /// </summary>
+    public struct DeviceInfo
     {
-        public string modelName = string.Empty;
-        public string nodeName = string.Empty;
-        public string ipAddress = string.Empty;
-        public string macAddress = string.Empty;
-        public string serialNumber = string.Empty;
-        public string usbPort = string.Empty;
-        public string ipMethod = string.Empty;
+        public string modelName;
+        public string nodeName;
+        public string ipAddress;
+        public string macAddress;
+        public string serialNumber;
+        public string usbPort;
+        public string ipMethod;
         /// <summary>USB vendor and product ID, e.g. VID_FFFF and PID_0001; null for a device found on the network.</summary>
         public string venderId;
         public string productId;

@@ -83,7 +83,7 @@ namespace SearchDeviceLib
             List<string> models = ReadModels(modelListPath);
             var found = DeviceData.Read(out _).FirstOrDefault(d => (d.Type & connectType) != 0 && models.Contains(d.Info.modelName)
                 && (d.Info.ipAddress == address || string.Equals(d.Info.nodeName, address, StringComparison.OrdinalIgnoreCase)));
-            return found.Info ?? new DeviceInfo { modelName = null };
+            return found.Info;
         }
 
         /// <summary>The section names of modellist.dat, the supported models; none when it is missing.</summary>
@@ -126,7 +126,7 @@ namespace SearchDeviceLib
         {
             var devices = DeviceData.Read(out string[] lines);
             var device = devices.FirstOrDefault(d => string.Equals(d.Info.macAddress, macAddress, StringComparison.OrdinalIgnoreCase));
-            if (device.Info == null || !IPAddress.TryParse(device.Info.ipAddress, out IPAddress current) || current.AddressFamily != AddressFamily.InterNetwork)
+            if (device.Info.modelName == null || !IPAddress.TryParse(device.Info.ipAddress, out IPAddress current) || current.AddressFamily != AddressFamily.InterNetwork)
             {
                 return string.Empty;
             }
