@@ -1,8 +1,9 @@
 /*
  * Backs the last page. It shows whether the installation went through, judged by the exit code
  * the installation page sets on a failure (0 means every feature installed), and starts the
- * options chosen on the launch settings page once. Next shows the finish label here and closes
- * the wizard; Back and Cancel are not offered.
+ * options chosen on the launch settings page once. Its buttons open the online registration, the
+ * trial photo print (shown only when the trial is there), the user guide page and the mobile setup
+ * picture. Next shows the finish label here and closes the wizard; Back and Cancel are not offered.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +20,11 @@ namespace InstUI.ViewModel
         /// Set on the first visit, so the chosen options are not started twice.
         /// </summary>
         private bool _launched = false;
+        private bool _tppVisible;
+        private DelegateCommand _registCommand;
+        private DelegateCommand _tppCommand;
+        private DelegateCommand _userGuideCommand;
+        private DelegateCommand _mobileSetupCommand;
 
         public CompletedInstallationViewModel(Step step)
             : base(step)
@@ -39,6 +45,7 @@ namespace InstUI.ViewModel
                 ResultText = MainViewModel.ResourceProvider.GetResource(ResourceID.MSG_ERR_INSTALL);
             }
             ExportLogManager.WriteLog("      Installation result : " + Environment.ExitCode);
+            TppVisible = LaunchTrialPhotoPrint.IsSpec(MainViewModel.SelectedParam);
 
             if (!_launched)
             {
@@ -67,6 +74,36 @@ namespace InstUI.ViewModel
                 _text = value;
                 RaisePropertyChanged("Text");
             }
+        }
+
+        public bool TppVisible
+        {
+            get { return _tppVisible; }
+            set
+            {
+                _tppVisible = value;
+                RaisePropertyChanged("TppVisible");
+            }
+        }
+
+        public DelegateCommand RegistCommand
+        {
+            get { return _registCommand ?? (_registCommand = new DelegateCommand(() => LaunchOnlineRegistration.Run(MainViewModel.SelectedParam))); }
+        }
+
+        public DelegateCommand TppCommand
+        {
+            get { return _tppCommand ?? (_tppCommand = new DelegateCommand(() => LaunchTrialPhotoPrint.Run(MainViewModel.SelectedParam))); }
+        }
+
+        public DelegateCommand UserGuideCommand
+        {
+            get { return _userGuideCommand ?? (_userGuideCommand = new DelegateCommand(() => LaunchUserGuideDownloadPage.Run(MainViewModel.SelectedParam))); }
+        }
+
+        public DelegateCommand MobileSetupCommand
+        {
+            get { return _mobileSetupCommand ?? (_mobileSetupCommand = new DelegateCommand(() => new MobileSetupDialogService().Show())); }
         }
 
         public string ResultText
