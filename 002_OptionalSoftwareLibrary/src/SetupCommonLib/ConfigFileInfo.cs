@@ -47,15 +47,14 @@ namespace SetupCommonLib
         /// <summary>The keys of a section in all the files, in the order the files first name them.</summary>
         public List<string> EnumKeys(string section)
         {
-            Dictionary<string, string> seen = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+            HashSet<string> seen = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
             List<string> keys = new List<string>();
             foreach (KeyValuePair<IniFile, bool> file in files)
             {
                 foreach (string key in file.Key.EnumKeyValues(section).Keys)
                 {
-                    if (!seen.ContainsKey(key))
+                    if (seen.Add(key))
                     {
-                        seen.Add(key, key);
                         keys.Add(key);
                     }
                 }
