@@ -10,8 +10,8 @@ public class FirmUpdateTests
     {
         string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "device.txt"), "M1 USB\tM1\tMAIN\t1.10\nM1 USB\tM1\tSUB\t1.00\n");
-        File.WriteAllText(Path.Combine(dir, "server.txt"), "M1\tMAIN\t1.10\t" + Path.Combine(dir, "main.sh") + "\nM1\tSUB\t1.20\t" + Path.Combine(dir, "sub.sh") + "\n");
+        File.WriteAllText(Path.Combine(dir, "device.txt"), "M1 USB\tM1\tMAIN\t1.10\nM1 USB\tM1\tSUB\t1.9\n");
+        File.WriteAllText(Path.Combine(dir, "server.txt"), "M1\tMAIN\t1.10\t" + Path.Combine(dir, "main.sh") + "\nM1\tSUB\t1.10\t" + Path.Combine(dir, "sub.sh") + "\n");
         File.WriteAllText(Path.Combine(dir, "main.sh"), "main");
         File.WriteAllText(Path.Combine(dir, "sub.sh"), "sub");
         Environment.SetEnvironmentVariable("FIRMUPDATE_DEVICE", Path.Combine(dir, "device.txt"));

@@ -18,10 +18,11 @@ using Brooklyn.AppDevKit.UpdateCheck.Models.Applications;
 
 namespace Brooklyn.AppDevKit.UpdateCheck.Models
 {
+    /// <summary>Its caller offers the update when the result is the default value, so UpdateExists comes first.</summary>
     public enum UpdateCheckResultType
     {
-        Uptodate,
-        UpdateExists
+        UpdateExists,
+        Uptodate
     }
 
     public class UpdateInformation

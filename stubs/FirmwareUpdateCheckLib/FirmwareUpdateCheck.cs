@@ -82,7 +82,7 @@ namespace FirmwareUpdateCheckLib
                     CurrentVersion = firm[3],
                     LatestVersion = latest?[2],
                     DownloaderURL = latest?[3],
-                    IsExistUpdate = latest != null && string.CompareOrdinal(latest[2], firm[3]) > 0
+                    IsExistUpdate = latest != null && new Version(latest[2]) > new Version(firm[3])
                 });
             }
             return result;
