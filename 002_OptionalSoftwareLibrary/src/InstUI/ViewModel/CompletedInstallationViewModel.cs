@@ -1,14 +1,18 @@
 /*
  * Backs the last page. It shows whether the installation went through, judged by the exit code
  * the installation page sets on a failure (0 means every feature installed), and starts the
- * options chosen on the launch settings page once. Its buttons open the online registration, the
+ * options chosen on the launch settings page once, with the firmware update tool that the install
+ * downloaded and the one-sided print choice for the device's print queue. Its buttons open the online registration, the
  * trial photo print (shown only when the trial is there), the user guide page and the mobile setup
  * picture. Next shows the finish label here and closes the wizard; Back and Cancel are not offered.
  */
 using System;
 using System.Collections.Generic;
+using System.Printing;
+using FirmUpdateCheck.FirmUpdate;
 using InstUI.ExportLog;
 using OptionalSoftwareLibrary;
+using SoftwareInstallLib;
 
 namespace InstUI.ViewModel
 {
@@ -52,7 +56,53 @@ namespace InstUI.ViewModel
                 // Each launcher checks its own flag from the launch settings page and its link.
                 LaunchOmniJoinLauncher.Run(MainViewModel.SelectedParam);
                 LaunchDiagnosisUrl.Run(MainViewModel.SelectedParam);
+                RunFirmUpdateTool();
+                SetPrinterParam();
                 _launched = true;
+            }
+        }
+
+        /// <summary>
+        /// Starts the update tool that the install downloaded (firmUpdateServiceResult is set only
+        /// when the download succeeded); the service checks the tool's signature first.
+        /// </summary>
+        private void RunFirmUpdateTool()
+        {
+            ServiceReturn firm = MainViewModel.SelectedParam.firmUpdateServiceResult;
+            if (firm != null)
+            {
+                Tuple<bool, Exception> result = new FirmUpdateService().RunFirmUpdateTool(firm.toolPath, firm.baseInformation, firm.updateInformation, MainViewModel.SelectedParam.IsODM());
+                ExportLogManager.WriteLog("      RunFirmUpdateTool : " + result.Item1 + (result.Item2 == null ? string.Empty : " " + result.Item2.Message));
+            }
+        }
+
+        /// <summary>
+        /// Duplex 0 from the launch settings page makes the device's print queue print one-sided
+        /// by default.
+        /// </summary>
+        private void SetPrinterParam()
+        {
+            int duplex;
+            if (!MainViewModel.SelectedParam.SetPrinterParam.TryGetValue("Duplex", out duplex) || duplex != 0)
+            {
+                return;
+            }
+            string printerName = new BrMfInfoRegistry().GetBrMfInfoValue(MainViewModel.SelectedParam.modelIFKey, "PrinterName");
+            try
+            {
+                using (var server = new PrintServer())
+                using (var queue = new PrintQueue(server, printerName, PrintSystemDesiredAccess.AdministratePrinter))
+                {
+                    PrintTicket ticket = queue.DefaultPrintTicket;
+                    ticket.Duplexing = Duplexing.OneSided;
+                    queue.DefaultPrintTicket = ticket;
+                    queue.Commit();
+                }
+                ExportLogManager.WriteLog("      Duplex : OneSided (" + printerName + ")");
+            }
+            catch (PrintSystemException ex)
+            {
+                ExportLogManager.WriteLog("      Duplex : " + ex.Message);
             }
         }
 
