@@ -81,6 +81,11 @@ namespace Example
                 case "firmcheck":
                     FirmUpdateCheck.FirmUpdate.ServiceReturn result = new FirmUpdateCheck.FirmUpdate.FirmUpdateService().DownloadFirmUpdateTool(param.modelIFKey).Result;
                     Console.WriteLine("Firmware update check: " + (result.succeed ? "update tool at " + result.toolPath : "no update" + (result.e != null ? " (" + result.e.Message + ")" : "")));
+                    if (result.succeed)
+                    {
+                        // As the wizard's finish page does: the tool is started only when its signature is trusted.
+                        Console.WriteLine("Firmware update tool started: " + new FirmUpdateCheck.FirmUpdate.FirmUpdateService().RunFirmUpdateTool(result.toolPath, result.baseInformation, result.updateInformation, param.IsODM()).Item1);
+                    }
                     return 0;
                 case "updatecheck":
                     var update = OptionalSoftwareLibrary.iPrintAndScan.CheckUpdateExists(param).Result;
