@@ -25,6 +25,10 @@ public class UpdateCheckTests
             UpdateInformation update = iPrintAndScan.CheckUpdateExists(param).Result;
             Assert.Equal(UpdateCheckResultType.UpdateExists, update.Result);
             Assert.Equal("1.1.0.0", update.LatestVersion);
+
+            // No answer from the service is not an update.
+            File.Delete(served);
+            Assert.Equal(UpdateCheckResultType.Uptodate, iPrintAndScan.CheckUpdateExists(param).Result.Result);
         }
         finally
         {

@@ -25,9 +25,10 @@ namespace Brooklyn.AppDevKit.UpdateCheck.Models
         Uptodate
     }
 
+    /// <summary>One application's answer; one that no answer has filled reads as up to date.</summary>
     public class UpdateInformation
     {
-        public UpdateCheckResultType Result { get; set; }
+        public UpdateCheckResultType Result { get; set; } = UpdateCheckResultType.Uptodate;
         public string ApplicationId { get; set; }
         public string LatestVersion { get; set; }
     }
