@@ -4,7 +4,8 @@
  * options chosen on the launch settings page once, with the firmware update tool that the install
  * downloaded and the one-sided print choice for the device's print queue. Its buttons open the
  * online registration, the trial photo print (shown only when the trial is there), the user guide
- * page and the mobile setup picture. Next shows the finish label here and closes the wizard; Back and Cancel are not offered.
+ * page and the mobile setup picture. Next shows the finish label here and closes the wizard;
+ * Back and Cancel are not offered.
  */
 using System;
 using System.Collections.Generic;
