@@ -50,15 +50,36 @@ public class FactoryTests
         Assert.Equal(1, new InstalledInformationRegistry().GetFeatureInstalledStatus("StatusIndicator", param.modelIFKey, company));
     }
 
-    [Fact]
-    public void AFailedPackageIsRecordedAsNotInstalled()
+    /// <summary>RemoteSetup and PcFaxRx_prev also write an INI into the installed folder, which a failure leaves empty.</summary>
+    [Theory]
+    [InlineData("StatusIndicator")]
+    [InlineData("RemoteSetup")]
+    [InlineData("PcFaxRx_prev")]
+    public void AFailedPackageIsRecordedAsNotInstalled(string feature)
     {
         Environment.SetEnvironmentVariable("MSI_PRODUCTS", Path.GetTempFileName());
         string company;
-        UiSelectedParameter param = WriteModel(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".msi"), out company);
+        UiSelectedParameter param = WriteModel(feature, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".msi"), out company);
 
-        Assert.Equal(20, new SoftwareInstallProcessFactory(param).Create("StatusIndicator").Install());
-        Assert.Equal(0, new InstalledInformationRegistry().GetFeatureInstalledStatus("StatusIndicator", param.modelIFKey, company));
+        Assert.Equal(20, new SoftwareInstallProcessFactory(param).Create(feature).Install());
+        Assert.Equal(0, new InstalledInformationRegistry().GetFeatureInstalledStatus(feature, param.modelIFKey, company));
+    }
+
+    [Fact]
+    public void NetworkScannerDriverPackageGetsEachProperty()
+    {
+        Environment.SetEnvironmentVariable("MSI_PRODUCTS", Path.GetTempFileName());
+        string package = Path.GetTempFileName();
+        string company;
+        UiSelectedParameter param = WriteModel("ScannerDriver", package, out company);
+        string key = "HKEY_LOCAL_MACHINE\\SOFTWARE\\" + company + "\\Scanner";
+        File.WriteAllText(package, "ProductCode={" + Guid.NewGuid() + "}\nRegistry=" + key + "|Model|[BRMFINFOMODELIFKEY]\nRegistry=" + key + "|PushScan|[PUSHSCANTYPE]\n");
+        param.deviceInfo.ipAddress = "127.0.0.1";
+
+        Assert.Equal(0, new SoftwareInstallProcessFactory(param).Create("ScannerDriver").Install());
+
+        Assert.Equal(param.modelIFKey, Microsoft.Win32.Registry.GetValue(key, "Model", null));
+        Assert.Equal("0", Microsoft.Win32.Registry.GetValue(key, "PushScan", null));
     }
 
     [Fact]

@@ -5,8 +5,8 @@
  * MSI_PRODUCTS (default msi-products.txt in the temp dir); queries answer from it and removing a
  * product deletes its line. A package's "Registry=Key|Name|Value" lines are its registry table:
  * installing writes each string value through the running Mono's Microsoft.Win32.Registry, with
- * [SourceDir] in the value replaced by the package's folder. Results are Windows Installer error
- * codes.
+ * [SourceDir] in the value replaced by the package's folder and [Name] by the Name=Value property of
+ * the install's command line (empty when it is not set). Results are Windows Installer error codes.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -125,25 +125,66 @@ static void rewrite_products(const char *code, const char *record)
     rename(temp, path);
 }
 
-/* Writes the package's Registry lines through Registry.SetValue(key, name, value). */
-static void write_registry(const char *text, const char *packagePath)
+/* Copies the value of the NAME=value property of a command line into value; empty when it is not
+ * set. Properties are separated by spaces outside double quotes, and the quotes are dropped. */
+static void command_property(const char *commandLine, const char *name, char *value, size_t size)
 {
-    char line[4096], value[8192], sourceDir[4096];
+    size_t length = strlen(name), n = 0;
+    value[0] = '\0';
+    for (const char *p = commandLine ? commandLine : ""; *p;)
+    {
+        int quoted = 0, match;
+        while (*p == ' ')
+            p++;
+        if ((match = strncmp(p, name, length) == 0 && p[length] == '='))
+            p += length + 1;
+        for (; *p && (quoted || *p != ' '); p++)
+        {
+            if (*p == '"')
+                quoted = !quoted;
+            else if (match && n + 1 < size)
+                value[n++] = *p;
+        }
+        if (match)
+        {
+            value[n] = '\0';
+            return;
+        }
+    }
+}
+
+/* Writes the package's Registry lines through Registry.SetValue(key, name, value). */
+static void write_registry(const char *text, const char *packagePath, const char *commandLine)
+{
+    char line[4096], value[8192], sourceDir[4096], property[4096], bracket[256];
     MonoMethod *setValue = mono_class_get_method_from_name(
         mono_class_from_name(mono_get_corlib(), "Microsoft.Win32", "Registry"), "SetValue", 3);
     snprintf(sourceDir, sizeof sourceDir, "%.*s", (int)(strrchr(packagePath, '/') ? strrchr(packagePath, '/') - packagePath + 1 : 0), packagePath);
     for (const char *next = text; next && *next; next = strchr(next, '\n') ? strchr(next, '\n') + 1 : NULL)
     {
-        char *key = line, *name, *data, *dir;
+        char *key = line, *name, *data;
         snprintf(line, sizeof line, "%.*s", (int)strcspn(next, "\r\n"), next);
         if (strncmp(line, "Registry=", 9) != 0 || !(name = strchr(key += 9, '|')) || !(data = strchr(name + 1, '|')))
             continue;
         *name++ = *data++ = '\0';
-        dir = strstr(data, "[SourceDir]");
-        if (dir)
-            snprintf(value, sizeof value, "%.*s%s%s", (int)(dir - data), data, sourceDir, dir + 11);
-        else
-            snprintf(value, sizeof value, "%s", data);
+        size_t n = 0;
+        for (const char *p = data; *p && n + 1 < sizeof value;)
+        {
+            const char *end = *p == '[' ? strchr(p, ']') : NULL;
+            if (!end)
+            {
+                value[n++] = *p++;
+                continue;
+            }
+            snprintf(bracket, sizeof bracket, "%.*s", (int)(end - p - 1), p + 1);
+            if (strcmp(bracket, "SourceDir") == 0)
+                snprintf(property, sizeof property, "%s", sourceDir);
+            else
+                command_property(commandLine, bracket, property, sizeof property);
+            n += snprintf(value + n, sizeof value - n, "%s", property);
+            p = end + 1;
+        }
+        value[n < sizeof value ? n : sizeof value - 1] = '\0';
         MonoDomain *domain = mono_domain_get();
         void *args[] = { mono_string_new(domain, key), mono_string_new(domain, name), mono_string_new(domain, value) };
         mono_runtime_invoke(setValue, NULL, args, NULL);
@@ -205,7 +246,7 @@ unsigned MsiInstallProduct(const char *packagePath, const char *commandLine)
         {
             snprintf(record, sizeof record, "%s\t%s\t%s\t%s\n", code, upgrade, version, name);
             rewrite_products(code, record);
-            write_registry(text, packagePath);
+            write_registry(text, packagePath, commandLine);
         }
         free(text);
     }

@@ -263,9 +263,9 @@ namespace SoftwareInstallLib
                 // for failed, matching the log line below; callers treat anything other than 20 as
                 // installed.
                 int result = 20;
-                // Every MSI call gets these two properties on its command line, so callers pass
-                // only their own properties and a trailing separator is up to them.
-                arguments += "MSIFASTINSTALL=1 ARPSYSTEMCOMPONENT=1";
+                // Every MSI call gets these two properties on its command line, after a space, so
+                // callers pass only their own properties.
+                arguments += " MSIFASTINSTALL=1 ARPSYSTEMCOMPONENT=1";
                 if (installPatern == MsiInstallPattern.installskip)
                 {
                     // A skip means the same or a newer product is already present, so no installer
@@ -770,9 +770,8 @@ namespace SoftwareInstallLib
                 InstalledInformationRegistry installedInfoReg = new InstalledInformationRegistry();
                 installedInfoReg.WriteFeatureInstalledStatus("RemoteSetup", installStatus, this.FUiParam.modelIFKey, this.GetCompanyName(FUiParam));
 
-                // On failure featurePath is empty, and Path.GetDirectoryName of an empty string
-                // throws ArgumentException, so this call depends on the MSI having succeeded.
-                RemoteSetupSetting.WriteBrMfRsIfIni(Path.GetDirectoryName(featurePath),
+                // On failure featurePath is empty and is passed as it is, so no INI is written.
+                RemoteSetupSetting.WriteBrMfRsIfIni(featurePath == string.Empty ? featurePath : Path.GetDirectoryName(featurePath),
                                                         this.GetConfigFileData(this.FUiParam, "Model", "ModelName"),
                                                         this.FUiParam.modelIFKey,
                                                         this.FUiParam.deviceInfo.nodeName,
@@ -1521,7 +1520,7 @@ namespace SoftwareInstallLib
                                 "\" TWAINDIR=\"" + twainDir +
                                 "\" TWAINNAME=\"" + TwainName +
                                 "\" BRMFINFOMODELIFKEY=\"" + this.FUiParam.modelIFKey +
-                                "\"PUSHSCANTYPE=\"" + pushScanType + "\"";
+                                "\" PUSHSCANTYPE=\"" + pushScanType + "\"";
 
                     result = MsiInstallWHQLDriver(featurePath,
                                 ParamStr,

@@ -213,7 +213,7 @@ namespace SoftwareInstallLib
                 // The fast-install and hidden-from-programs-list properties are appended to
                 // whatever the caller passed. The combined string is both logged and handed to the
                 // installer.
-                arguments += "MSIFASTINSTALL=1 " + "ARPSYSTEMCOMPONENT=1";
+                arguments += " MSIFASTINSTALL=1 " + "ARPSYSTEMCOMPONENT=1";
 
                 // A pattern value outside the three known codes runs nothing and returns the
                 // initial 20.
@@ -845,7 +845,7 @@ namespace SoftwareInstallLib
 
                 // The INI goes into the folder of the installed path, with the model key, node
                 // name and IP address.
-                RemoteSetupSetting.WriteBrMfRsIfIni(Path.GetDirectoryName(rspPath), GetConfigFileData(FUiParam, "Model", "ModelName"), FUiParam.modelIFKey, FUiParam.deviceInfo.nodeName, FUiParam.deviceInfo.ipAddress);
+                RemoteSetupSetting.WriteBrMfRsIfIni(rspPath == string.Empty ? rspPath : Path.GetDirectoryName(rspPath), GetConfigFileData(FUiParam, "Model", "ModelName"), FUiParam.modelIFKey, FUiParam.deviceInfo.nodeName, FUiParam.deviceInfo.ipAddress);
 
                 return ret;
             }
@@ -933,7 +933,7 @@ namespace SoftwareInstallLib
 
                 // Writes the receive INI into the installed folder with the model name, model key
                 // and connection details.
-                PCFaxRxSetting.WritePCFaxRxIni(Path.GetDirectoryName(faxrxPath), GetConfigFileData(FUiParam, "Model", "ModelName"), FUiParam.modelIFKey, FUiParam.deviceInfo.nodeName, FUiParam.deviceInfo.ipAddress);
+                PCFaxRxSetting.WritePCFaxRxIni(faxrxPath == string.Empty ? faxrxPath : Path.GetDirectoryName(faxrxPath), GetConfigFileData(FUiParam, "Model", "ModelName"), FUiParam.modelIFKey, FUiParam.deviceInfo.nodeName, FUiParam.deviceInfo.ipAddress);
 
 
                 return ret;
@@ -1923,7 +1923,7 @@ namespace SoftwareInstallLib
 
                     // PRODUCTID joins the vendor and product IDs with an ampersand; for example
                     // vendor V and product P give V&P.
-                    arguments = "DRIVERNAME=\"" + driverName + "\"" + " NODENAME=\"" + FUiParam.deviceInfo.nodeName + "\"" + " IPADDRESS=\"" + FUiParam.deviceInfo.ipAddress + "\"" + " PRODUCTID=\"" + vid + "&" + pid + "\"" + " TWAINDIR=\"" + twainDir + "\"" + " TWAINNAME=\"" + twainName + "\"" + " BRMFINFOMODELIFKEY=\"" + FUiParam.modelIFKey + "\"" + "PUSHSCANTYPE=\"" + pushScanType + "\"";
+                    arguments = "DRIVERNAME=\"" + driverName + "\"" + " NODENAME=\"" + FUiParam.deviceInfo.nodeName + "\"" + " IPADDRESS=\"" + FUiParam.deviceInfo.ipAddress + "\"" + " PRODUCTID=\"" + vid + "&" + pid + "\"" + " TWAINDIR=\"" + twainDir + "\"" + " TWAINNAME=\"" + twainName + "\"" + " BRMFINFOMODELIFKEY=\"" + FUiParam.modelIFKey + "\"" + " PUSHSCANTYPE=\"" + pushScanType + "\"";
 
                     exitCode = MsiInstallWHQLDriver(installModulePath, arguments, IsOemModel(FUiParam) ? string.Empty : CreateMsiLogFilePath("ScannerDriver"));
                     if (exitCode != 20)
@@ -3064,7 +3064,7 @@ namespace SoftwareInstallLib
                         string scannerName = GetScannerName();
                         if (!string.IsNullOrEmpty(scannerName))
                         {
-                            return StartWiEvRgExe(scannerName);
+                            return StartWiEvRgExe(scannerName, targetKeyName);
                         }
                     }
                 }
@@ -3121,14 +3121,14 @@ namespace SoftwareInstallLib
             /// timeout. It returns false only when the process fails to start; its exit code is not
             /// checked. If the file is absent nothing runs and true is returned.
             /// </summary>
-            private bool StartWiEvRgExe(string scannerName)
+            private bool StartWiEvRgExe(string scannerName, string targetKeyName)
             {
                 bool ret = true;
                 var brWiEvRgPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "SupportModules", "BrWiEvRg", "BrWiEvRg.exe");
                 if (File.Exists(brWiEvRgPath))
                 {
                     // The scanner name is quoted so names with spaces stay one value.
-                    var arguments = "/R /M=\"" + scannerName + "\"" + "/A=\"ControlCenter4\"";
+                    var arguments = "/R /M=\"" + scannerName + "\"" + " /A=\"" + targetKeyName + "\"";
                     Process brwievrg = null;
                     try
                     {

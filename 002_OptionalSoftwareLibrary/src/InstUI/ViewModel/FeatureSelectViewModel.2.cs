@@ -961,7 +961,7 @@ namespace InstUI.ViewModel
                     ExportLogManager.WriteLog("UpdateCheckResultType : " + MainViewModel.SelectedParam.ipsUpdateInfo.Result.ToString());
                     // The user is asked only for this one result type, and never in a silent run.
                     // The answer sets ipsUpdate.
-                    if (MainViewModel.SelectedParam.ipsUpdateInfo.Result == Brooklyn.AppDevKit.UpdateCheck.Models.UpdateCheckResultType.Uptodate && !MainViewModel.SelectedParam.Silent)
+                    if (MainViewModel.SelectedParam.ipsUpdateInfo.Result == Brooklyn.AppDevKit.UpdateCheck.Models.UpdateCheckResultType.UpdateExists && !MainViewModel.SelectedParam.Silent)
                     {
                         string resource = MainViewModel.ResourceProvider.GetResource("MAIN_STR_TITLE");
                         switch (MessageBox.Show(MainViewModel.ResourceProvider.GetResource("MSG_WRN_NEW_IPRINTANDSCAN"), resource, MessageBoxButton.YesNo, MessageBoxImage.Exclamation))

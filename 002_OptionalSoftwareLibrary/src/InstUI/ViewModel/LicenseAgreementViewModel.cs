@@ -86,7 +86,7 @@ namespace InstUI.ViewModel
         /// </summary>
         public void LicenseExpandChange(string ExpanderHeader)
         {
-            if (!LicenseAgreement.LicenseTitle.Equals(ExpanderHeader))
+            if (!string.Equals(LicenseAgreement.LicenseTitle, ExpanderHeader))
             {
                 LicenseAgreement.LicenseVisibility = Visibility.Collapsed;
             }
@@ -94,7 +94,7 @@ namespace InstUI.ViewModel
             {
                 LicenseAgreement.LicenseVisibility = Visibility.Visible;
             }
-            if (!FirewallDetect.LicenseTitle.Equals(ExpanderHeader))
+            if (!string.Equals(FirewallDetect.LicenseTitle, ExpanderHeader))
             {
                 FirewallDetect.LicenseVisibility = Visibility.Collapsed;
             }
@@ -102,7 +102,7 @@ namespace InstUI.ViewModel
             {
                 FirewallDetect.LicenseVisibility = Visibility.Visible;
             }
-            if (!Statusmonitor.LicenseTitle.Equals(ExpanderHeader))
+            if (!string.Equals(Statusmonitor.LicenseTitle, ExpanderHeader))
             {
                 Statusmonitor.LicenseVisibility = Visibility.Collapsed;
             }
@@ -174,7 +174,7 @@ namespace InstUI.ViewModel
             set
             {
                 _licenseTitle = value;
-                this.RaisePropertyChanged("LicenseName");
+                this.RaisePropertyChanged("LicenseTitle");
             }
         }
         public string LicenseString

@@ -65,8 +65,10 @@ namespace InstUI.ViewModel
             // replaced without rebuilding.
             if (File.Exists(path))
             {
-                Bitmap bitmap = new System.Drawing.Bitmap(path);
-                imagePtr = bitmap.GetHbitmap();
+                using (Bitmap bitmap = new System.Drawing.Bitmap(path))
+                {
+                    imagePtr = bitmap.GetHbitmap();
+                }
             }
             else
             {
