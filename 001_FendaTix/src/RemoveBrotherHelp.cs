@@ -6,9 +6,6 @@ namespace FendaTix
     /// <summary>
     /// 削除するためにすべてクラスファイル
     /// </summary>
-	
-		
-
     public class RemoveBrotherHelp
     {
 
