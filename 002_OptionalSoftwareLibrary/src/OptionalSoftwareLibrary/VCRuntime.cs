@@ -26,58 +26,58 @@ namespace OptionalSoftwareLibrary
 		}
 		public static bool RuntimeInstall()
 		{
-			// flag is the combined result: it starts true and only copies flag2 while still true,
-			// so the first false result sticks for the rest of the run.
-			bool flag = true;
+			// runtimeResult is the combined result: it starts true and only copies tempResult while still
+			// true, so the first false result sticks for the rest of the run.
+			bool runtimeResult = true;
 			string arguments = "/q";
-			bool flag2 = false;
+			bool tempResult = false;
 			ExportLogManager.WriteLog("===RuntimeInstall Start===");
 			// OS versions with a major number below 6 also get the 2005 runtimes; later versions
 			// run only 2010 and 2015.
 			if (Environment.OSVersion.Version.Major < 6)
 			{
-				flag2 = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime\\2005\\vcredist32.exe"), arguments);
-				if (flag)
+				tempResult = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_2005_X86_PATH), arguments);
+				if (runtimeResult)
 				{
-					flag = flag2;
+					runtimeResult = tempResult;
 				}
 				if (Environment.Is64BitOperatingSystem)
 				{
-					flag2 = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime\\2005\\vcredist64.exe"), arguments);
-					if (flag)
+					tempResult = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_2005_X64_PATH), arguments);
+					if (runtimeResult)
 					{
-						flag = flag2;
+						runtimeResult = tempResult;
 					}
 				}
 			}
-			flag2 = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime\\2010\\vcredist32.exe"), arguments);
-			if (flag)
+			tempResult = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_2010_X86_PATH), arguments);
+			if (runtimeResult)
 			{
-				flag = flag2;
+				runtimeResult = tempResult;
 			}
 			if (Environment.Is64BitOperatingSystem)
 			{
-				flag2 = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime\\2010\\vcredist64.exe"), arguments);
-				if (flag)
+				tempResult = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_2010_X64_PATH), arguments);
+				if (runtimeResult)
 				{
-					flag = flag2;
+					runtimeResult = tempResult;
 				}
 			}
-			flag2 = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime\\2015\\vc_redist.x86.exe"), arguments);
-			if (flag)
+			tempResult = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_2015_X86_PATH), arguments);
+			if (runtimeResult)
 			{
-				flag = flag2;
+				runtimeResult = tempResult;
 			}
 			if (Environment.Is64BitOperatingSystem)
 			{
-				flag2 = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime\\2015\\vc_redist.x64.exe"), arguments);
-				if (flag)
+				tempResult = VCRuntime.Execute(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_2015_X64_PATH), arguments);
+				if (runtimeResult)
 				{
-					flag = flag2;
+					runtimeResult = tempResult;
 				}
 			}
 			ExportLogManager.WriteLog("===RuntimeInstall End===");
-			return flag;
+			return runtimeResult;
 		}
 		public static bool IsInstalled()
 		{
@@ -87,7 +87,7 @@ namespace OptionalSoftwareLibrary
 		public static bool IsFolderExist()
 		{
 			bool result = false;
-			if (Directory.Exists(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VCRuntime")))
+			if (Directory.Exists(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), InConstants.RUNTIME_FOLDER)))
 			{
 				result = true;
 			}
