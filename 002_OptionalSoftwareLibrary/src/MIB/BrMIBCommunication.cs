@@ -68,12 +68,12 @@ namespace MIB
 				{
 					// data goes to the native call as out, so the caller's value is overwritten.
 					// When dest is null, data is left as it was.
-					int num = BrMIBCommunication.GetRequestInt(dest, oid, out data);
-					if (num != 0)
+					int status = BrMIBCommunication.GetRequestInt(dest, oid, out data);
+					if (status != 0)
 					{
-						ExportLogManager.WriteLog("GetRequestInt Error : " + num);
+						ExportLogManager.WriteLog("GetRequestInt Error : " + status);
 					}
-					result = num;
+					result = status;
 				}
 			}
 			catch (DllNotFoundException ex)
@@ -97,14 +97,14 @@ namespace MIB
 				}
 				else
 				{
-					// The value returned through num2 is discarded, and only the status code goes
+					// The value returned through data is discarded, and only the status code goes
 					// back to the caller.
-					int num = BrMIBCommunication.SetRequestInt(dest, oid, request, out int num2);
-					if (num != 0)
+					int status = BrMIBCommunication.SetRequestInt(dest, oid, request, out int data);
+					if (status != 0)
 					{
-						ExportLogManager.WriteLog("SetRequestInt Error : " + num);
+						ExportLogManager.WriteLog("SetRequestInt Error : " + status);
 					}
-					result = num;
+					result = status;
 				}
 			}
 			catch (DllNotFoundException ex)
