@@ -88,9 +88,9 @@ namespace FirmUpdateCheck.FirmUpdate
 					tuple = Tuple.Create(true, (Exception)null);
 				}
 			}
-			catch (Exception item)
+			catch (Exception ex)
 			{
-				tuple = Tuple.Create(false, item);
+				tuple = Tuple.Create(false, ex);
 			}
 			return tuple;
 		}
