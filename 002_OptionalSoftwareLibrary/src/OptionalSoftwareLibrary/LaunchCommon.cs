@@ -195,8 +195,8 @@ namespace OptionalSoftwareLibrary
                     // space is used.
                     if (ieCommand.StartsWith("\""))
                     {
-                        int lastIndexOf = ieCommand.IndexOf("\"", 1);
-                        psi.FileName = ieCommand.Substring(1, lastIndexOf - 1);
+                        int closingQuoteIndex = ieCommand.IndexOf("\"", 1);
+                        psi.FileName = ieCommand.Substring(1, closingQuoteIndex - 1);
                     }
                     else
                     {
