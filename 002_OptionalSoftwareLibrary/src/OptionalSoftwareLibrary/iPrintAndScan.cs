@@ -308,8 +308,8 @@ namespace OptionalSoftwareLibrary
 
             // True when the major version is below 10, which selects the V1 model id; 10 or above
             // selects V2.
-            var isWin9xLater = Environment.OSVersion.Version.Major < 10;
-            var serverModelID = isWin9xLater ? serverModelIDforBeforeWin10 : serverModelIDforWin10orLater;
+            var isBeforeWin10 = Environment.OSVersion.Version.Major < 10;
+            var serverModelID = isBeforeWin10 ? serverModelIDforBeforeWin10 : serverModelIDforWin10orLater;
             ExportLogManager.WriteLog("ModelID : " + serverModelID);
             var appVer = new ApplicationVersion(serverAppID, curVer);
             // The LCID is written as four lowercase hex digits, e.g. 1041 becomes 0411.
@@ -360,9 +360,9 @@ namespace OptionalSoftwareLibrary
             return string.Empty;
           }
 
-          var verRegEd = GetFlieVestion(GetInstallPath());
-          var verRegInst = GetFlieVestion(GetLocalInstaller(uiParam));
-          return (verRegEd > verRegInst) ? verRegEd.ToString() : verRegInst.ToString();
+          var installedFileVersion = GetFlieVestion(GetInstallPath());
+          var localFileVersion = GetFlieVestion(GetLocalInstaller(uiParam));
+          return (installedFileVersion > localFileVersion) ? installedFileVersion.ToString() : localFileVersion.ToString();
         }
 
         private static Version GetFlieVestion(string path)
