@@ -178,7 +178,7 @@ namespace OptionalSoftwareLibrary
             argument.Append("--currentdevice \"" + uiParam.deviceInfo.modelName + "\"");
             // Interface 1 is treated as USB; any other value builds a network launch that adds the
             // address and node name only when they are known.
-            if (uiParam.Interface == 1)
+            if (uiParam.Interface == UiSelectedParameterConstants.USB_INTERFACE)
             {
                 argument.Append(" --interface usb");
             }
