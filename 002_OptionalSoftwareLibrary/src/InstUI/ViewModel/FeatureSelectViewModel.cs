@@ -241,7 +241,7 @@ namespace InstUI.ViewModel
         {
             for (int i = 0; i < HiddenFeatureList.Count; i++)
             {
-                if ((HiddenFeatureList[i].Parameter & 1) != 0)
+                if ((HiddenFeatureList[i].Parameter & InConstants.VISIBILITY) != 0)
                 {
                     if (HiddenFeatureList[i].IsChecked)
                     {
@@ -926,7 +926,7 @@ namespace InstUI.ViewModel
                 Dictionary<String, int> featureList = FeatureSelect.EnumrateTargetFeature(MainViewModel.SelectedParam);
                 // InfoSettings gets parameter 2: checked by default with bit 1 clear, so when it
                 // is not installed it lands in the hidden list and is installed on exit.
-                featureList.Add("InfoSettings", 2);
+                featureList.Add("InfoSettings", InConstants.CHECK);
 
                 Dictionary<String, int> installedFeatureList = brMfInfoRegistry.EnumrateInstalledModule(MainViewModel.SelectedParam.modelIFKey);
                 foreach (var item in featureList)
@@ -946,7 +946,7 @@ namespace InstUI.ViewModel
                     {
                         // Example parameters: 3 is listed and checked, 1 is listed and unchecked,
                         // 2 is hidden and checked, and 0 is hidden, unchecked and marked Protect.
-                        if ((item.Value & 1) != 0)
+                        if ((item.Value & InConstants.VISIBILITY) != 0)
                         {
                             // Standard
                             string displayName = string.Empty;
@@ -971,7 +971,7 @@ namespace InstUI.ViewModel
                                 description = item.Key + InConstants.DESCRIPTION;
                             }
                             
-                            appInfoList.Add(new AppInfo { IsChecked = ((item.Value & 2) != 0) ? true : false,
+                            appInfoList.Add(new AppInfo { IsChecked = ((item.Value & InConstants.CHECK) != 0) ? true : false,
                                                           FeatureKey = item.Key,
                                                           DisplayName = displayName,
                                                           Description = description,
@@ -980,7 +980,7 @@ namespace InstUI.ViewModel
                         else
                         {
                             // Hidden
-                            HiddenFeatureList.Add(new AppInfo { IsChecked = ((item.Value & 2) != 0) ? true : false,
+                            HiddenFeatureList.Add(new AppInfo { IsChecked = ((item.Value & InConstants.CHECK) != 0) ? true : false,
                                                                 Protect = (item.Value == 0) ? true : false,
                                                                 FeatureKey = item.Key,
                                                                 DisplayName = "",
@@ -995,12 +995,12 @@ namespace InstUI.ViewModel
                         // UserGuide is therefore installed again.
                         if (item.Key.Equals("UserGuide", StringComparison.OrdinalIgnoreCase))
                         {
-                            HiddenFeatureList.Add(new AppInfo { IsChecked = ((item.Value & 2) != 0) ? true : false,
+                            HiddenFeatureList.Add(new AppInfo { IsChecked = ((item.Value & InConstants.CHECK) != 0) ? true : false,
                                                                 Protect = (item.Value == 0) ? true : false,
                                                                 FeatureKey = item.Key,
                                                                 DisplayName = item.Key,
                                                                 Description = item.Key,
-                                                                Parameter = item.Value & ~1 });
+                                                                Parameter = item.Value & ~InConstants.VISIBILITY });
                             continue;
                         }
 
@@ -1013,12 +1013,12 @@ namespace InstUI.ViewModel
                             {
                                 HiddenFeatureList.Add(new AppInfo
                                 {
-                                    IsChecked = ((item.Value & 2) != 0) ? true : false,
+                                    IsChecked = ((item.Value & InConstants.CHECK) != 0) ? true : false,
                                     Protect = (item.Value == 0) ? true : false,
                                     FeatureKey = item.Key,
                                     DisplayName = item.Key,
                                     Description = item.Key,
-                                    Parameter = item.Value & ~1
+                                    Parameter = item.Value & ~InConstants.VISIBILITY
                                 });
                                 continue;
                             }
