@@ -812,7 +812,7 @@ namespace InstUI.ViewModel
             {
                 // Recursively indexes every .dat file under the model folder. Any exception ends
                 // the scan and is swallowed, so only the files read up to that point are indexed.
-                var filePaths = Directory.GetFiles(settingPath["model"], "*.dat", SearchOption.AllDirectories);
+                var filePaths = Directory.GetFiles(settingPath[MainViewModel.InConstants.KEY_MODEL], MainViewModel.InConstants.ENUMRATE_SETTINGFILE_ARG, SearchOption.AllDirectories);
                 foreach (var filePath in filePaths)
                 {
                     var iniFileTemp = new IniFile(filePath);
@@ -834,7 +834,7 @@ namespace InstUI.ViewModel
             // lookup throws out of InitPage.
             MainViewModel.SelectedParam.datFilesInfo["ModelDat"] = DatDictionary[MainViewModel.SelectedParam.deviceInfo.modelName];
             IniFile modelIni = new IniFile(DatDictionary[MainViewModel.SelectedParam.deviceInfo.modelName]);
-            MainViewModel.SelectedParam.datFilesInfo["SeriesDat"] = settingPath["series"] + "\\" + modelIni["File", "SeriesFile"];
+            MainViewModel.SelectedParam.datFilesInfo["SeriesDat"] = settingPath[MainViewModel.InConstants.KEY_SERIES] + "\\" + modelIni["File", "SeriesFile"];
 
             MainViewModel.SelectedParam.datFilesInfo["ExceptionDat"] = string.Empty;
             // The exception file name joins the model file's base name with the language file
@@ -842,7 +842,7 @@ namespace InstUI.ViewModel
             // folder. ExceptionDat stays empty if that file is absent.
             string fileName = Path.GetFileNameWithoutExtension(MainViewModel.SelectedParam.datFilesInfo["ModelDat"]);
             fileName = fileName + "_" + Path.GetFileName(MainViewModel.SelectedParam.datFilesInfo["LangDat"]);
-            string exceptionPath = settingPath["exception"] + "\\" + fileName;
+            string exceptionPath = settingPath[MainViewModel.InConstants.KEY_EXCEPTION] + "\\" + fileName;
             if (File.Exists(exceptionPath))
             {
                 MainViewModel.SelectedParam.datFilesInfo["ExceptionDat"] = exceptionPath;
