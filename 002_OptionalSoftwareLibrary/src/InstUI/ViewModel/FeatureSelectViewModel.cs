@@ -402,19 +402,19 @@ namespace InstUI.ViewModel
                 {
                     if (check == true)
                     {
-                        AppInfo appInfoEx = this.GetAppInfo("PrinterDriver");
+                        AppInfo appInfoPrtDrv = this.GetAppInfo("PrinterDriver");
                         AppInfo appInfoPsDrv = this.GetAppInfo("PsDriver");
-                        if (appInfoEx != null && appInfoPsDrv != null && appInfoPsDrv.IsChecked == false)
+                        if (appInfoPrtDrv != null && appInfoPsDrv != null && appInfoPsDrv.IsChecked == false)
                         {
-                            appInfoEx.IsChecked = true;
+                            appInfoPrtDrv.IsChecked = true;
                         }
                     }
                     else
                     {
-                        AppInfo appInfoEx = this.GetAppInfo("StatusIndicator");
-                        if (appInfoEx != null)
+                        AppInfo appInfoStatusIndicator = this.GetAppInfo("StatusIndicator");
+                        if (appInfoStatusIndicator != null)
                         {
-                            appInfoEx.IsChecked = false;
+                            appInfoStatusIndicator.IsChecked = false;
                         }
                     }
                 }
@@ -422,22 +422,22 @@ namespace InstUI.ViewModel
                 // StatusMonitor branch and ends after one level.
                 if (appInfo.FeatureKey.Equals("StatusIndicator") && check == true)
                 {
-                    AppInfo appInfoEx = this.GetAppInfo("StatusMonitor");
-                    if (appInfoEx != null)
+                    AppInfo appInfoStatusMonitor = this.GetAppInfo("StatusMonitor");
+                    if (appInfoStatusMonitor != null)
                     {
-                        appInfoEx.IsChecked = true;
-                        MFCDependency(appInfoEx, appInfoEx.IsChecked);
+                        appInfoStatusMonitor.IsChecked = true;
+                        MFCDependency(appInfoStatusMonitor, appInfoStatusMonitor.IsChecked);
                     }
                 }
                 // The update notification needs a printer driver; PrinterDriver is turned on only
                 // when both drivers exist and PsDriver is off.
                 if (appInfo.FeatureKey.Equals("SoftwareUpdateNotification") && check == true)
                 {
-                    AppInfo appInfoEx = this.GetAppInfo("PrinterDriver");
+                    AppInfo appInfoPrtDrv = this.GetAppInfo("PrinterDriver");
                     AppInfo appInfoPsDrv = this.GetAppInfo("PsDriver");
-                    if (appInfoEx != null && appInfoPsDrv != null && appInfoPsDrv.IsChecked == false)
+                    if (appInfoPrtDrv != null && appInfoPsDrv != null && appInfoPsDrv.IsChecked == false)
                     {
-                        appInfoEx.IsChecked = true;
+                        appInfoPrtDrv.IsChecked = true;
                     }
                 }
                 // When PrinterDriver is unchecked and PsDriver is missing or off, no printer
@@ -473,10 +473,10 @@ namespace InstUI.ViewModel
                     AppInfo appInfoPrtDrv = this.GetAppInfo("PrinterDriver");
                     if (appInfoPrtDrv == null || appInfoPrtDrv.IsChecked == false)
                     {
-                        AppInfo appInfoEx = this.GetAppInfo("StatusMonitor");
-                        if (appInfoEx != null)
+                        AppInfo appInfoStatusMonitor = this.GetAppInfo("StatusMonitor");
+                        if (appInfoStatusMonitor != null)
                         {
-                            appInfoEx.IsChecked = false;
+                            appInfoStatusMonitor.IsChecked = false;
                         }
                         AppInfo appInfoStatusIndicator = this.GetAppInfo("StatusIndicator");
                         if (appInfoStatusIndicator != null)
@@ -507,19 +507,19 @@ namespace InstUI.ViewModel
         {
             if (appInfo.FeatureKey.Equals("iPrint&Scan") && check == true)
             {
-                AppInfo appInfoEx = this.GetAppInfo("iPrint&ScanWithoutShortCut");
-                if (appInfoEx != null && appInfoEx.IsChecked)
+                AppInfo otherVariant = this.GetAppInfo("iPrint&ScanWithoutShortCut");
+                if (otherVariant != null && otherVariant.IsChecked)
                 {
-                    appInfoEx.IsChecked = false;
+                    otherVariant.IsChecked = false;
                 }
             }
 
             if (appInfo.FeatureKey.Equals("iPrint&ScanWithoutShortCut") && check == true)
             {
-                AppInfo appInfoEx = this.GetAppInfo("iPrint&Scan");
-                if (appInfoEx != null && appInfoEx.IsChecked)
+                AppInfo otherVariant = this.GetAppInfo("iPrint&Scan");
+                if (otherVariant != null && otherVariant.IsChecked)
                 {
-                    appInfoEx.IsChecked = false;
+                    otherVariant.IsChecked = false;
                 }
             }
         }
@@ -712,7 +712,6 @@ namespace InstUI.ViewModel
                     // share the package's UpgradeCode.
                     if (this.IsStoreDriverKeyList(keyValuePair.Key))
                     {
-                        BrMfInfoRegistry brMfInfoRegistry1 = new BrMfInfoRegistry();
                         cacheModuleVersion = brMfInfoRegistry.GetBrMfInfoValue(MainViewModel.SelectedParam.modelIFKey, keyValuePair.Key + "_version");
                     }
                     else
@@ -743,7 +742,7 @@ namespace InstUI.ViewModel
         /// </summary>
         private bool IsStoreDriverKeyList(string key)
         {
-            List<string> list = new List<string>()
+            List<string> driverKeys = new List<string>()
             {
                 "PrinterDriver",
                 "ScannerDriver",
@@ -755,7 +754,7 @@ namespace InstUI.ViewModel
                 "StoreDriver",
                 "HttpOverUSBDriver"
             };
-            return list.Contains(key);
+            return driverKeys.Contains(key);
         }
 
         /// <summary>
@@ -766,12 +765,12 @@ namespace InstUI.ViewModel
         private string GetCacheVersion(string UpgradeCode)
         {
             string moduleVersion = string.Empty;
-            List<string> list = WindowsInstaller.EnumRelatedProducts(UpgradeCode);
-            if (list != null)
+            List<string> productCodes = WindowsInstaller.EnumRelatedProducts(UpgradeCode);
+            if (productCodes != null)
             {
-                foreach (string str in list)
+                foreach (string productCode in productCodes)
                 {
-                    string productInfo = WindowsInstaller.GetProductInfo(str, "VersionString");
+                    string productInfo = WindowsInstaller.GetProductInfo(productCode, "VersionString");
                     if (string.IsNullOrEmpty(moduleVersion))
                     {
                         moduleVersion = productInfo;
@@ -815,9 +814,9 @@ namespace InstUI.ViewModel
                 var filePaths = Directory.GetFiles(settingPath[MainViewModel.InConstants.KEY_MODEL], MainViewModel.InConstants.ENUMRATE_SETTINGFILE_ARG, SearchOption.AllDirectories);
                 foreach (var filePath in filePaths)
                 {
-                    var iniFileTemp = new IniFile(filePath);
-                    var modelName = iniFileTemp["Model", "ModelName"];
-                    DatDictionary.Add(iniFileTemp["Model", "ModelName"], filePath);
+                    var modelFile = new IniFile(filePath);
+                    var modelName = modelFile["Model", "ModelName"];
+                    DatDictionary.Add(modelName, filePath);
                 }
             }
             catch
