@@ -393,7 +393,7 @@ namespace InstUI.ViewModel
             this.NoDeviceVisibility = System.Windows.Visibility.Collapsed;
 
             // Interface 4 makes Previous go back two steps instead of one.
-            if (MainViewModel.SelectedParam.Interface == 4)
+            if (MainViewModel.SelectedParam.Interface == UiSelectedParameterConstants.WLAN_INTERFACE)
             {
                 PreviousStepCount = 2;
             }
@@ -404,7 +404,7 @@ namespace InstUI.ViewModel
 
             // The web-search button is hidden only for interface 1 and shown for every other
             // value.
-            if (this.Interface == 1)
+            if (this.Interface == UiSelectedParameterConstants.USB_INTERFACE)
             {
                 this.ToWebVisibility = System.Windows.Visibility.Collapsed;
             }
@@ -723,7 +723,7 @@ namespace InstUI.ViewModel
                 bool supportLpr = (MainViewModel.InstallableIF & 8) != 0;
                 // The fifth argument is true only after the automatic wizard launch has been used
                 // and the interface is 4. In every other case it is false.
-                if (AutoWizard || MainViewModel.SelectedParam.Interface != 4)
+                if (AutoWizard || MainViewModel.SelectedParam.Interface != UiSelectedParameterConstants.WLAN_INTERFACE)
                 {
                     this.DetectedDevices = SearchDeviceLib.SearchDevice.EnumrateDevice(modellistPath, MainViewModel.SelectedParam.IsCheckPort(), (ConnectType)MainViewModel.SelectedParam.Interface, 5, false, supportLpr);
                 }
@@ -830,7 +830,7 @@ namespace InstUI.ViewModel
                 this.NoDeviceVisibility = System.Windows.Visibility.Visible;
 
                 // 自動起動かつ無線LANの場合、ワイヤレス設定ウィザードを起動する
-                if (AutoWizard == true && MainViewModel.SelectedParam.Interface == 4 && IsWlanWizard())
+                if (AutoWizard == true && MainViewModel.SelectedParam.Interface == UiSelectedParameterConstants.WLAN_INTERFACE && IsWlanWizard())
                 {
                     ExportLog.ExportLogManager.WriteLog("      -> research using WLAN Wizard.");
                     this.ExecuteWlanWizard();
