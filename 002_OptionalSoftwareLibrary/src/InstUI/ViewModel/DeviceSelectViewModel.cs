@@ -283,7 +283,7 @@ namespace InstUI.ViewModel
                 badIPList.Add("0.0.0.0");
                 badIPList.Add("255.255.255.255");
 
-                var checkFlag = true;
+                var isUsable = true;
 
                 string textIPAddress = string.Format("{0}.{1}.{2}.{3}",
                     int.Parse(this.IPAddress1),
@@ -293,10 +293,10 @@ namespace InstUI.ViewModel
 
                 if (badIPList.Contains(textIPAddress))
                 {
-                    checkFlag = false;
+                    isUsable = false;
                 }
 
-                return checkFlag;
+                return isUsable;
             }
 
             /// <summary>
@@ -329,14 +329,14 @@ namespace InstUI.ViewModel
                     return true;
                 }
 
-                bool checkFlag = false;
+                bool isNumber = false;
                 int ipValue;
 
-                checkFlag = int.TryParse(value, out ipValue);
+                isNumber = int.TryParse(value, out ipValue);
 
                 // TryParse fails on digit strings beyond the int range, so a very long entry is
                 // refused here rather than throwing. Only 0 through 255 inclusive pass.
-                return (checkFlag && ipValue >= 0 && ipValue <= 255);               
+                return (isNumber && ipValue >= 0 && ipValue <= 255);               
             }
         }
 
@@ -937,7 +937,7 @@ namespace InstUI.ViewModel
                     ExportLogManager.WriteLog(ex.ToString());
                 }
             }
-            Process _process = null;
+            Process wizardProcess = null;
             try
             {
                 // If no wizard file was found, exePath is empty and nothing starts. The code below
@@ -945,10 +945,10 @@ namespace InstUI.ViewModel
                 if (File.Exists(exePath))
                 {
                     ExportLogManager.WriteLog("ExecuteWlanWizard() exePath : " + exePath + " , arguments : " + arguments);
-                    _process = Process.Start(exePath, arguments);
+                    wizardProcess = Process.Start(exePath, arguments);
                     // WaitForExit blocks the UI thread until the wizard closes. The window handles
                     // no input and does not redraw in the meantime.
-                    _process.WaitForExit();
+                    wizardProcess.WaitForExit();
                 }
             }
             catch (Exception ex)
@@ -959,10 +959,10 @@ namespace InstUI.ViewModel
             finally
             {
                 // The process handle is released whether or not starting or waiting threw.
-                if (_process != null)
+                if (wizardProcess != null)
                 {
-                    _process.Close();
-                    _process.Dispose();
+                    wizardProcess.Close();
+                    wizardProcess.Dispose();
                 }
             }
 
