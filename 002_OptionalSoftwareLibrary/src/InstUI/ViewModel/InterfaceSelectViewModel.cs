@@ -217,7 +217,7 @@ namespace InstUI.ViewModel
             // Example: with all three allowed and WlanOption 0, the default order gives keys WLAN
             // 0, LAN 1, LOCAL 2, while an SNMP series gives LOCAL 0, LAN 1, WLAN 2. The keys are
             // small, so subtraction cannot overflow.
-            interfaceList.Sort((mca1, mca2) => mca1.index - mca2.index);
+            interfaceList.Sort((button1, button2) => button1.index - button2.index);
             InterfaceList = new ObservableCollection<ConnectInterface>(interfaceList);
             // Arms the one-time hold in CanNavigateNext for this visit.
             navigateNext = false;
