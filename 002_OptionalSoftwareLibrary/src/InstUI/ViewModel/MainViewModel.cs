@@ -735,7 +735,7 @@ namespace InstUI.ViewModel
             public const string SETTINGFILE_EXTENTION = ".dat";
 
             /* Enumerate setting file arg */
-            public const string ENUMRATE_SETTINGFILE_ARG = "*" + ".dat";
+            public const string ENUMRATE_SETTINGFILE_ARG = "*" + SETTINGFILE_EXTENTION;
         }
     }
 }
