@@ -181,12 +181,12 @@ namespace SoftwareInstallLib
             {
                 // The local holds the package's UpgradeCode, not its product code; the upgrade
                 // code is what finds the family of related installed products.
-                string productCode = SetupCommonLib.WindowsInstaller.GetPackageInfo(filePath, "UpgradeCode");
-                if (!string.IsNullOrEmpty(productCode))
+                string upgradeCode = SetupCommonLib.WindowsInstaller.GetPackageInfo(filePath, "UpgradeCode");
+                if (!string.IsNullOrEmpty(upgradeCode))
                 {
                     // An empty upgrade code or a null list both lead straight to the fresh install
                     // with nothing removed.
-                    List<String> relatedProducts = SetupCommonLib.WindowsInstaller.EnumRelatedProducts(productCode);
+                    List<String> relatedProducts = SetupCommonLib.WindowsInstaller.EnumRelatedProducts(upgradeCode);
                     if (relatedProducts != null)
                     {
                         // SilentUninstall
@@ -309,9 +309,7 @@ namespace SoftwareInstallLib
             {
                 var applicationPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-                var installModulePath = Path.Combine(applicationPath, GetConfigFileData(FUiParam, "FilePath", featureKey));
-               
-                return installModulePath;
+                return Path.Combine(applicationPath, GetConfigFileData(FUiParam, "FilePath", featureKey));
             }
 
             /// <summary>
