@@ -632,7 +632,7 @@ namespace SoftwareInstallLib
                     {
                         AppUpdateRegistry.IncrementInstallCount(AppUpdateRegistry.OpenConstants.REG_KEYNAME_STM);
                     }
-                    string cc4 = MainViewModel.ResourceProvider.GetResource(InstUI.ViewModel.ResourceID.INSTALL_CHK_STSMON);
+                    string displayName = MainViewModel.ResourceProvider.GetResource(InstUI.ViewModel.ResourceID.INSTALL_CHK_STSMON);
 
                     // Setup Software Info.
                     AppUpdateRegistry.SetupModelRegistry(GetConfigFileData(FUiParam, "Model", "ModelName"), AppUpdateRegistry.OpenConstants.REG_KEYNAME_STM);
@@ -640,7 +640,7 @@ namespace SoftwareInstallLib
                     string version = GetMsiInstalledVersion(companyKeyName, "StatusMonitor", "Version");
 
                     // Setup Common Info.
-                    AppUpdateRegistry.SetupCommonRegistry(AppUpdateRegistry.OpenConstants.REG_KEYNAME_STM, cc4, version);
+                    AppUpdateRegistry.SetupCommonRegistry(AppUpdateRegistry.OpenConstants.REG_KEYNAME_STM, displayName, version);
                     //- Application Update
                 }
                 else
@@ -681,12 +681,12 @@ namespace SoftwareInstallLib
                 int printerType = 0;
                 // PrintType is parsed into the printer type number; for example "1" becomes 1, and
                 // a missing or empty value keeps 0.
-                string apsType = GetConfigFileData(FUiParam, "Series", "PrintType");
-                if (!string.IsNullOrEmpty(apsType))
+                string printType = GetConfigFileData(FUiParam, "Series", "PrintType");
+                if (!string.IsNullOrEmpty(printType))
                 {
                     // int.Parse throws FormatException for non-numeric text, and nothing here
                     // catches it.
-                    printerType = int.Parse(apsType);
+                    printerType = int.Parse(printType);
                 }
 
                 string bscModel = GetConfigFileData(FUiParam, "Model", "BscModel");
@@ -736,7 +736,7 @@ namespace SoftwareInstallLib
                     {
                         AppUpdateRegistry.IncrementInstallCount(AppUpdateRegistry.OpenConstants.REG_KEYNAME_ASM);
                     }
-                    string cc4 = MainViewModel.ResourceProvider.GetResource(InstUI.ViewModel.ResourceID.INSTALL_CHK_STSMON);
+                    string displayName = MainViewModel.ResourceProvider.GetResource(InstUI.ViewModel.ResourceID.INSTALL_CHK_STSMON);
 
                     // Setup Software Info.
                     AppUpdateRegistry.SetupModelRegistry(GetConfigFileData(FUiParam, "Model", "ModelName"), AppUpdateRegistry.OpenConstants.REG_KEYNAME_ASM);
@@ -744,7 +744,7 @@ namespace SoftwareInstallLib
                     string version = GetMsiInstalledVersion(companyKeyName, "StatusMonitorDS", "Version");
 
                     // Setup Common Info.
-                    AppUpdateRegistry.SetupCommonRegistry(AppUpdateRegistry.OpenConstants.REG_KEYNAME_ASM, cc4, version);
+                    AppUpdateRegistry.SetupCommonRegistry(AppUpdateRegistry.OpenConstants.REG_KEYNAME_ASM, displayName, version);
                     //- Application Update
                 }
                 else
@@ -789,10 +789,10 @@ namespace SoftwareInstallLib
 
                 string modelName = GetConfigFileData(FUiParam, "Model", "ModelName");
                 int printerType = 0;
-                string apsType = GetConfigFileData(FUiParam, "Series", "PrintType");
-                if (!string.IsNullOrEmpty(apsType))
+                string printType = GetConfigFileData(FUiParam, "Series", "PrintType");
+                if (!string.IsNullOrEmpty(printType))
                 {
-                    printerType = int.Parse(apsType);
+                    printerType = int.Parse(printType);
                 }
 
                 string bscModel = GetConfigFileData(FUiParam, "Model", "BscModel");
