@@ -540,17 +540,17 @@ namespace SoftwareInstallLib
                         }
                     }
                     {
-                        BrMfInfoRegistry ocrSupported = new BrMfInfoRegistry();
+                        BrMfInfoRegistry notifyInfoReg = new BrMfInfoRegistry();
                         // In this branch OCR support is recorded as 1 whether or not the installer
                         // file was found.
-                        ocrSupported.WriteRegNumberData("OCRSupported", "1", FUiParam.modelIFKey);
+                        notifyInfoReg.WriteRegNumberData("OCRSupported", "1", FUiParam.modelIFKey);
                     }
                 }
                 else if (string.Equals(ocrSoftType, "NoOCRSoft", StringComparison.OrdinalIgnoreCase))
                 {
-                    BrMfInfoRegistry ocrSupported = new BrMfInfoRegistry();
+                    BrMfInfoRegistry notifyInfoReg = new BrMfInfoRegistry();
                     // The no-OCR type records 0 without installing anything.
-                    ocrSupported.WriteRegNumberData("OCRSupported", "0", FUiParam.modelIFKey);
+                    notifyInfoReg.WriteRegNumberData("OCRSupported", "0", FUiParam.modelIFKey);
                 }
 
                 return ret;
