@@ -1514,13 +1514,13 @@ namespace SoftwareInstallLib
                 if (InstUI.SetupCommonLibrary.EnvironmentInfo.IsEnvironmentDependent() || FUiParam.IsUsbAndDriverRankingOn())
                 {
                     // The queue friendly name is the company and model names joined by a space.
-                    string companyName = GetCompanyName(FUiParam) + " " + GetConfigFileData(FUiParam, "Model", "ModelName");
+                    string friendlyName = GetCompanyName(FUiParam) + " " + GetConfigFileData(FUiParam, "Model", "ModelName");
                     string deviceId = GetConfigFileData(FUiParam, "Model", "DeviceID");
                     // Network device: the queue targets the device's IPP print endpoint built from
                     // its IP address.
                     if ((!string.IsNullOrEmpty(FUiParam.deviceInfo.nodeName)) || (!string.IsNullOrEmpty(FUiParam.deviceInfo.ipAddress))) // LAN
                     {
-                        exitCode = AddIPPPrintQueue(companyName, "http://" + FUiParam.deviceInfo.ipAddress + "/ipp/print", "brpsaa.inf", FUiParam.modelIFKey, deviceId);
+                        exitCode = AddIPPPrintQueue(friendlyName, "http://" + FUiParam.deviceInfo.ipAddress + "/ipp/print", "brpsaa.inf", FUiParam.modelIFKey, deviceId);
                     }
                     else  // usb
                     {
@@ -1530,13 +1530,13 @@ namespace SoftwareInstallLib
                         {
                             // file print setup
 
-                            exitCode = AddIPPPrintQueue(companyName, string.Empty, "brpsaa.inf", FUiParam.modelIFKey, deviceId);
+                            exitCode = AddIPPPrintQueue(friendlyName, string.Empty, "brpsaa.inf", FUiParam.modelIFKey, deviceId);
                         }
                         else
                         {
                             if (CheckLocalPrinterInstall())
                             {
-                                exitCode = AddIPPPrintQueue(companyName, string.Empty, "brpsaa.inf", FUiParam.modelIFKey, deviceId);
+                                exitCode = AddIPPPrintQueue(friendlyName, string.Empty, "brpsaa.inf", FUiParam.modelIFKey, deviceId);
                             }
                             else
                             {
