@@ -2721,14 +2721,14 @@ namespace SoftwareInstallLib
                 // An empty URL means this model gets no desktop link.
                 if (!string.IsNullOrEmpty(creativeCenterUrl))
                 {
-                    string CreateCCIconPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Velmora", "CreativeCenter");
-                    if (!Directory.Exists(CreateCCIconPath))
+                    string creativeCenterFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Velmora", "CreativeCenter");
+                    if (!Directory.Exists(creativeCenterFolder))
                     {
                         try
                         {
                             // A failure to create the folder is logged, and the existence check
                             // below then skips the shortcut.
-                            Directory.CreateDirectory(CreateCCIconPath);
+                            Directory.CreateDirectory(creativeCenterFolder);
                         }
                         catch (Exception ex)
                         {
@@ -2736,7 +2736,7 @@ namespace SoftwareInstallLib
                         }
                     }
 
-                    if (Directory.Exists(CreateCCIconPath))
+                    if (Directory.Exists(creativeCenterFolder))
                     {
                         string modelName;
                         try
@@ -2752,8 +2752,8 @@ namespace SoftwareInstallLib
 
                         // The URL is a format string: {0} receives desktop-shortcut, {1} the
                         // escaped model name and {2} the serial number.
-                        string brbnr = String.Format(creativeCenterUrl, "desktop-shortcut", modelName, FUiParam.deviceInfo.serialNumber);
-                        string ccIconPath = Path.Combine(CreateCCIconPath, "cc.ico");
+                        string shortcutUrl = String.Format(creativeCenterUrl, "desktop-shortcut", modelName, FUiParam.deviceInfo.serialNumber);
+                        string ccIconPath = Path.Combine(creativeCenterFolder, "cc.ico");
                         // The icon is optional; a missing file drops the icon lines from both
                         // files.
                         if (!File.Exists(ccIconPath))
@@ -2761,10 +2761,10 @@ namespace SoftwareInstallLib
                             ccIconPath = string.Empty;
                         }
 
-                        string shortcutPath = Path.Combine(CreateCCIconPath, "Velmora Creative Center.url");
+                        string shortcutPath = Path.Combine(creativeCenterFolder, "Velmora Creative Center.url");
                         // The desktop .lnk points at the .url file and is created only after that
                         // file was written.
-                        if (CreateUrlFile(shortcutPath, brbnr, ccIconPath))
+                        if (CreateUrlFile(shortcutPath, shortcutUrl, ccIconPath))
                         {
                             string createDesktopShortCutFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory), "Velmora Creative Center.lnk");
                             CreateShortCut(createDesktopShortCutFile, shortcutPath, ccIconPath);
@@ -2775,12 +2775,12 @@ namespace SoftwareInstallLib
                 BrMflProRegistry.SetupRegistry(FUiParam);
 
                 {
-                    BrMfInfoRegistry bmrBmiReg = new BrMfInfoRegistry();
-                    bmrBmiReg.SetupRegistry(FUiParam);
+                    BrMfInfoRegistry brMfInfoReg = new BrMfInfoRegistry();
+                    brMfInfoReg.SetupRegistry(FUiParam);
 
                     // The queue name stored for the model decides the printer-related steps below;
                     // empty means no queue was recorded.
-                    string printerName = bmrBmiReg.GetBrMfInfoValue(FUiParam.modelIFKey, "PrinterName");
+                    string printerName = brMfInfoReg.GetBrMfInfoValue(FUiParam.modelIFKey, "PrinterName");
                     var deviceType = FUiParam.GetDeviceType();
                     bool isODM = FUiParam.IsODM();
 
@@ -2834,7 +2834,7 @@ namespace SoftwareInstallLib
                         if (!string.IsNullOrEmpty(printerName) || (InstalledState("PrinterDriver") && FUiParam.Silent))
                         {
                             string resourceId = string.Empty;
-                            string countryCode = string.Empty;
+                            string guideUrl = string.Empty;
 
                             // Add Roll or Liberty shortcut
                             switch (rollOrLiberty)
@@ -2843,13 +2843,13 @@ namespace SoftwareInstallLib
                                     resourceId = "LINK_ROLLPAPER";
                                     // The roll link is built from the UI culture's two-letter
                                     // language code and the region code from the geo lookup.
-                                    var gensyo_countryCode = InstUI.SetupCommonLibrary.GeoInfoService.GetGeoInfo_ISO2();
-                                    countryCode = "https://support.velmora.example/g/d/cs3m7/w/" + System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName + "/" + gensyo_countryCode + "/";
+                                    var regionCode = InstUI.SetupCommonLibrary.GeoInfoService.GetGeoInfo_ISO2();
+                                    guideUrl = "https://support.velmora.example/g/d/cs3m7/w/" + System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName + "/" + regionCode + "/";
                                     break;
 
                                 case UiInfoLib.UiSelectedParameterConstants.RollOrLiberty.LIBERTY:
                                     resourceId = "LINK_FABRICROLL";
-                                    countryCode = "https://s.velmora.example/lphowtoprint";
+                                    guideUrl = "https://s.velmora.example/lphowtoprint";
                                     break;
                             }
 
@@ -2866,7 +2866,7 @@ namespace SoftwareInstallLib
 
                                     if (!File.Exists(shortcutPath))
                                     {
-                                        CreateUrlFile(shortcutPath, countryCode);
+                                        CreateUrlFile(shortcutPath, guideUrl);
                                     }
                                 }
                             }
@@ -3097,10 +3097,10 @@ namespace SoftwareInstallLib
             private string GetScannerName()
             {
                 string scannerName = string.Empty;
-                BrMfInfoRegistry bmi = new BrMfInfoRegistry();
+                BrMfInfoRegistry brMfInfoReg = new BrMfInfoRegistry();
                 if ((!string.IsNullOrEmpty(FUiParam.deviceInfo.nodeName)) || (!string.IsNullOrEmpty(FUiParam.deviceInfo.ipAddress)))
                 {
-                    scannerName = bmi.GetBrMfInfoValue(FUiParam.modelIFKey, "ScannerName");
+                    scannerName = brMfInfoReg.GetBrMfInfoValue(FUiParam.modelIFKey, "ScannerName");
                 }
                 else
                 {
@@ -3241,11 +3241,11 @@ namespace SoftwareInstallLib
             /// </summary>
             private void CheckFirmUpdate(string modelIFKey, bool isODM = false, bool isDSModel = false)
             {
-                FirmUpdateCheck.FirmUpdate.FirmUpdateService fService = new FirmUpdateCheck.FirmUpdate.FirmUpdateService();
+                FirmUpdateCheck.FirmUpdate.FirmUpdateService firmUpdateService = new FirmUpdateCheck.FirmUpdate.FirmUpdateService();
 
                 // .Result blocks until the download completes; an exception thrown by the task
                 // itself is not caught here.
-                FirmUpdateCheck.FirmUpdate.ServiceReturn result = fService.DownloadFirmUpdateTool(modelIFKey, isODM: isODM, isDSModel: isDSModel).Result;
+                FirmUpdateCheck.FirmUpdate.ServiceReturn result = firmUpdateService.DownloadFirmUpdateTool(modelIFKey, isODM: isODM, isDSModel: isDSModel).Result;
                 if (result.succeed)
                 {
                     ViewModel.MainViewModel.SelectedParam.firmUpdateServiceResult = result;
