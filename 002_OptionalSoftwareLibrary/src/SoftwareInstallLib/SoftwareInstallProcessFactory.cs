@@ -2810,11 +2810,11 @@ namespace SoftwareInstallLib
                         // an earlier run in another language is not duplicated.
                         if (!IsExistCutPrintGuideShortCut())
                         {
-                            string guideLinkName = MainViewModel.ResourceProvider.GetResource("CUTPRINT_STR_LINK");
+                            string guideLinkName = MainViewModel.ResourceProvider.GetResource(InstUI.ViewModel.ResourceID.CUTPRINT_STR_LINK);
 
                             // A resource lookup that returns the key itself is treated as a
                             // missing string.
-                            if (!string.Equals(guideLinkName, "CUTPRINT_STR_LINK"))
+                            if (!string.Equals(guideLinkName, InstUI.ViewModel.ResourceID.CUTPRINT_STR_LINK))
                             {
                                 string shortcutPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory), guideLinkName + ".url");
                                 string guideUrl = SetupCommonLib.LinkInfo.GetCutPrintGuideUrl(FUiParam, InstUI.SoftwareInstallLibrary.WebTracking.AppParam.WIN_DESKTOP);
@@ -3276,7 +3276,7 @@ namespace SoftwareInstallLib
                     List<string> sectionList = modelResource.EnumSections();
                     foreach (string section in sectionList)
                     {
-                        string guideLinkName = modelResource[section, "CUTPRINT_STR_LINK"];
+                        string guideLinkName = modelResource[section, InstUI.ViewModel.ResourceID.CUTPRINT_STR_LINK];
                         if (!string.IsNullOrEmpty(guideLinkName) && File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory), guideLinkName + ".url")))
                         {
                             ExportLog.ExportLogManager.WriteLog("Exist cutPrintGuide shortcut[" + guideLinkName + "]");
