@@ -134,7 +134,6 @@ namespace InstUI.ViewModel
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker worker = sender as BackgroundWorker;
-            int iRet = 0;
 
             //本処理
             InstallMain(worker);
@@ -146,7 +145,7 @@ namespace InstUI.ViewModel
             Thread.Sleep(1000);
 
             //戻り値
-            e.Result = iRet;
+            e.Result = 0;
         }
 
         /// <summary>
@@ -155,8 +154,8 @@ namespace InstUI.ViewModel
         public void InstallMain(BackgroundWorker worker)
         {
             // Number of selected features, used to split the 100 percent progress evenly.
-            int iLength = 1;
-            iLength = MainViewModel.SelectedParam.featureSelected.Count;
+            int featureCount = 1;
+            featureCount = MainViewModel.SelectedParam.featureSelected.Count;
 
             //インストール実行前にProductのインストールチェックで起動している可能性がある実行ファイルを強制終了しておく
             CloseApplication.CloseControlCente4();
@@ -180,7 +179,7 @@ namespace InstUI.ViewModel
                     if (installFactory.Create(MainViewModel.SelectedParam.featureSelected[i]).Install() == 20)
                     {
                         string strMesageCaption = MainViewModel.ResourceProvider.GetResource()[ResourceID.MAIN_STR_TITLE];
-                        string strMessage = MainViewModel.ResourceProvider.GetResource()["MSG_ERR_INSTALL"];
+                        string strMessage = MainViewModel.ResourceProvider.GetResource()[ResourceID.MSG_ERR_INSTALL];
                         string strErrorCode = this.GetMsiErrorCode(MainViewModel.SelectedParam.featureSelected[i]);
                         // Example message: the install error text, then "( PrinterDriver : 1603
                         // )", or "( PrinterDriver )" when no error code is recorded.
@@ -206,7 +205,7 @@ namespace InstUI.ViewModel
                     {
                         // Integer division drops the remainder, e.g. 3 features give 33 each,
                         // ending at 99 until DoWork reports 100.
-                        ProgressPercentage += 100 / iLength;
+                        ProgressPercentage += 100 / featureCount;
                         worker.ReportProgress(ProgressPercentage, "");
                     }
                 }
@@ -219,7 +218,7 @@ namespace InstUI.ViewModel
                         System.Windows.MessageBox.Show(ex.Message, MainViewModel.SelectedParam.featureSelected[i]);
 
                         // 進捗状況を加算して送る
-                        ProgressPercentage += 100 / iLength;
+                        ProgressPercentage += 100 / featureCount;
                         worker.ReportProgress(ProgressPercentage, "");
                     }
 
@@ -240,7 +239,7 @@ namespace InstUI.ViewModel
 
             // The registry path is the msiError key, then the series company, then the feature
             // name.
-            string HKLM = Path.Combine("SOFTWARE\\Brother\\msiError\\", config["Series", "Company"], featureName);
+            string msiErrorKey = Path.Combine("SOFTWARE\\Brother\\msiError\\", config["Series", "Company"], featureName);
 
             // Driver features add a further SeriesID level under the feature key; an empty
             // SeriesID leaves the path unchanged.
@@ -250,10 +249,10 @@ namespace InstUI.ViewModel
                 string.Equals(featureName, "PortDriver", StringComparison.OrdinalIgnoreCase) ||
                 string.Equals(featureName, "PsDriver", StringComparison.OrdinalIgnoreCase))
             {
-                HKLM = Path.Combine(HKLM, string.IsNullOrEmpty(config["Series", "SeriesID"]) ? string.Empty : config["Series", "SeriesID"]);
+                msiErrorKey = Path.Combine(msiErrorKey, string.IsNullOrEmpty(config["Series", "SeriesID"]) ? string.Empty : config["Series", "SeriesID"]);
             }
 
-            return HandleRegistry.GetLocalMachineRegistryValue<string>(HKLM, "ErrorCode");
+            return HandleRegistry.GetLocalMachineRegistryValue<string>(msiErrorKey, "ErrorCode");
         }
 
         /// <summary>
@@ -281,16 +280,16 @@ namespace InstUI.ViewModel
                 // Whether the worker failed or not, the wizard moves on to the next page; an error
                 // only adds a message box first.
                 MainWindow mainwindow = (MainWindow)System.Windows.Application.Current.MainWindow;
-                var viewmodel = mainwindow.Next.Command as DelegateCommand;
-                viewmodel.Execute();                //Next遷移
-                viewmodel.RaiseCanExecuteChanged(); //フォーカス
+                var nextCommand = mainwindow.Next.Command as DelegateCommand;
+                nextCommand.Execute();                //Next遷移
+                nextCommand.RaiseCanExecuteChanged(); //フォーカス
             }
             else
             {
                 MainWindow mainwindow = (MainWindow)System.Windows.Application.Current.MainWindow;
-                var viewmodel = mainwindow.Next.Command as DelegateCommand;
-                viewmodel.Execute();                //Next遷移
-                viewmodel.RaiseCanExecuteChanged(); //フォーカス
+                var nextCommand = mainwindow.Next.Command as DelegateCommand;
+                nextCommand.Execute();                //Next遷移
+                nextCommand.RaiseCanExecuteChanged(); //フォーカス
             }
         }
 
