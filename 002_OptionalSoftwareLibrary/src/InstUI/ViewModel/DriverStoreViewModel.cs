@@ -62,7 +62,7 @@ namespace InstUI.ViewModel
         /// </summary>
         public override void SilentPage(Dictionary<string, string> settingPath)
         {
-            if (MainViewModel.SelectedParam.Interface == 1)
+            if (MainViewModel.SelectedParam.Interface == UiSelectedParameterConstants.USB_INTERFACE)
             {
                 PnPDriver.StoreDrivers(MainViewModel.SettingPathDictionary["series"]);
             }
@@ -90,8 +90,6 @@ namespace InstUI.ViewModel
 
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            var worker = (BackgroundWorker)sender;
-
             // An exception thrown here reaches the completion handler as e.Error.
             PnPDriver.StoreDrivers(MainViewModel.SettingPathDictionary["series"]);
             e.Result = 0;
@@ -120,9 +118,9 @@ namespace InstUI.ViewModel
                 return;
             }
 
-            var command1 = ((InstUI.MainWindow)(System.Windows.Application.Current.MainWindow)).Next.Command as DelegateCommand;
-            command1.Execute();
-            command1.RaiseCanExecuteChanged();
+            var nextCommand = ((InstUI.MainWindow)(System.Windows.Application.Current.MainWindow)).Next.Command as DelegateCommand;
+            nextCommand.Execute();
+            nextCommand.RaiseCanExecuteChanged();
             this.Visibility = Visibility.Collapsed;
         }
 
@@ -165,25 +163,25 @@ namespace InstUI.ViewModel
 
         public override bool VisibilityJudge(UiSelectedParameter selectedParam)
         {
-            bool ret = true;
+            bool visible = true;
             // Interface 1 with the page still Visible shows it. Any other interface, or a page
             // already collapsed by the completion handler, hides it.
-            if (selectedParam.Interface == 1)
+            if (selectedParam.Interface == UiSelectedParameterConstants.USB_INTERFACE)
             {
                 if (this.Visibility == Visibility.Visible)
                 {
-                    ret = true;
+                    visible = true;
                 }
                 else
                 {
-                    ret = false;
+                    visible = false;
                 }
             }
             else
             {
-                ret = false;
+                visible = false;
             }
-            return ret;
+            return visible;
         }
     }
 }
