@@ -142,19 +142,19 @@ namespace InstUI.ViewModel
         /// <returns>true:表示する</returns>
         public override bool VisibilityJudge(UiSelectedParameter selectedParam)
         {
-            bool blDispaly = true;
+            bool visible = true;
 
             // The page is shown only when Interface is 2; any other value skips it.
-            if (selectedParam.Interface == 2)
+            if (selectedParam.Interface == UiSelectedParameterConstants.NETWORK_INTERFACE)
             {
-                blDispaly = true;
+                visible = true;
             }
             else
             {
-                blDispaly = false;
+                visible = false;
             }
 
-            return blDispaly;
+            return visible;
         }
     }
 }
