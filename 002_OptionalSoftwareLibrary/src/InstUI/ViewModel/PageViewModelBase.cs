@@ -40,8 +40,8 @@ namespace InstUI.ViewModel
         /// <summary>
         /// 変更の可不可（左メニュー）
         /// </summary>
-        private SolidColorBrush _back = new SolidColorBrush(Colors.Transparent);
-        private SolidColorBrush _brush = new SolidColorBrush(Color.FromArgb(255, 85, 142, 220));
+        private SolidColorBrush _backColor = new SolidColorBrush(Colors.Transparent);
+        private SolidColorBrush _textColor = new SolidColorBrush(Color.FromArgb(255, 85, 142, 220));
         private double _fontSize = 12;
 
         /// <summary>
@@ -121,11 +121,11 @@ namespace InstUI.ViewModel
         {
             get
             {
-                return _back;
+                return _backColor;
             }
             set
             {
-                _back = value;
+                _backColor = value;
                 RaisePropertyChanged("BackColor");
             }
         }
@@ -134,11 +134,11 @@ namespace InstUI.ViewModel
         {
             get
             {
-                return _brush;
+                return _textColor;
             }
             set
             {
-                _brush = value;
+                _textColor = value;
                 RaisePropertyChanged("TextColor");
             }
         }
@@ -196,18 +196,18 @@ namespace InstUI.ViewModel
         /// </summary>
         public virtual bool VisibilityJudge(UiInfoLib.UiSelectedParameter selectedParam)
         {
-            var ret = true;
+            var visible = true;
 
             if (this.Visibility == Visibility.Visible)
             {
-                ret = true;
+                visible = true;
             }
             else
             {
-                ret = false;
+                visible = false;
             }
 
-            return ret;
+            return visible;
         }
 
         /// <summary>

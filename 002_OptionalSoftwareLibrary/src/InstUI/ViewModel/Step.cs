@@ -24,10 +24,10 @@ namespace InstUI.ViewModel
         /// is first assigned.
         /// </summary>
         private Visibility _visibility;
-        private double _bakOpacity;
+        private double _backOpacity;
 
-        private SolidColorBrush _back = new SolidColorBrush(Colors.Transparent);
-        private SolidColorBrush _brush = new SolidColorBrush(Colors.White);
+        private SolidColorBrush _backColor = new SolidColorBrush(Colors.Transparent);
+        private SolidColorBrush _textColor = new SolidColorBrush(Colors.White);
         private FontWeight _textWeight = FontWeights.Normal;
 
         public Step(string ResID)
@@ -39,11 +39,11 @@ namespace InstUI.ViewModel
         {
             get
             {
-                return _back;
+                return _backColor;
             }
             set
             {
-                _back = value;
+                _backColor = value;
                 RaisePropertyChanged("BackColor");
             }
         }
@@ -52,11 +52,11 @@ namespace InstUI.ViewModel
         {
             get
             {
-                return _brush;
+                return _textColor;
             }
             set
             {
-                _brush = value;
+                _textColor = value;
                 RaisePropertyChanged("TextColor");
             }
         }
@@ -127,11 +127,11 @@ namespace InstUI.ViewModel
         {
             get
             {
-                return _bakOpacity;
+                return _backOpacity;
             }
             set
             {
-                _bakOpacity = value;
+                _backOpacity = value;
                 RaisePropertyChanged("BackOpacity");
             }
         }
