@@ -47,24 +47,24 @@ namespace InstUI.SetupCommonLibrary
                 return false;
             }
 
-            int ret;
+            int rankingValue;
 
             bool success;
 
             if (Environment.Is64BitOperatingSystem)
             {
-                success = HandleRegistry.TryGetLocalMachineDwordValue64("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out ret);
+                success = HandleRegistry.TryGetLocalMachineDwordValue64("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out rankingValue);
             }
             else
             {
-                success = HandleRegistry.TryGetLocalMachineDwordValue("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out ret);
+                success = HandleRegistry.TryGetLocalMachineDwordValue("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out rankingValue);
             }
 
             // Prompt only when the value was read and is nonzero; a missing value or 0 means no
             // prompt.
             if (success)
             {
-                if (ret == 0)
+                if (rankingValue == 0)
                 {
                     return false;
                 }
@@ -77,22 +77,22 @@ namespace InstUI.SetupCommonLibrary
 
         public static int GetDriverRankingRegValue()
         {
-            int ret;
+            int rankingValue;
 
             bool success;
 
             if (Environment.Is64BitOperatingSystem)
             {
-                success = HandleRegistry.TryGetLocalMachineDwordValue64("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out ret);
+                success = HandleRegistry.TryGetLocalMachineDwordValue64("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out rankingValue);
             }
             else
             {
-                success = HandleRegistry.TryGetLocalMachineDwordValue("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out ret);
+                success = HandleRegistry.TryGetLocalMachineDwordValue("SOFTWARE\\Policies\\Microsoft\\Windows NT\\Printers\\DriverRanking", "UseWindowsReadyPrintDriverRanking", out rankingValue);
             }
 
             if (success)
             {
-                return ret;
+                return rankingValue;
             }
 
             // -1 marks a value that could not be read.
