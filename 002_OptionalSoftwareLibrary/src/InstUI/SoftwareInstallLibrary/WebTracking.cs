@@ -128,28 +128,28 @@ namespace InstUI.SoftwareInstallLibrary
         /// <returns></returns>
         public string GetWebTrackingURL(string url, string appParam, string prodParamName = "prod", string serialParamName = "serial")
         {
-            string ret = url;        // 戻り値
+            string trackingUrl = url;        // 戻り値
             string param = string.Empty;
 
             // Removes one trailing slash before appending the query.
-            if (ret.EndsWith("/", StringComparison.OrdinalIgnoreCase))
+            if (trackingUrl.EndsWith("/", StringComparison.OrdinalIgnoreCase))
             {
-                ret = ret.Substring(0, url.Length - 1);
+                trackingUrl = trackingUrl.Substring(0, url.Length - 1);
             }
 
-            if (ret.IndexOf('?') == -1)
+            if (trackingUrl.IndexOf('?') == -1)
             {
-                ret += "?";
+                trackingUrl += "?";
             }
 
             // Skips the model parameter when the URL already contains "prod=", whatever name
             // prodParamName gives.
-            if (ret.IndexOf("prod=") == -1)
+            if (trackingUrl.IndexOf("prod=") == -1)
             {
                 param += "&" + prodParamName + "=" + this.ModelParam;
             }
 
-            if (ret.IndexOf("serial=") == -1 && ret.IndexOf("sn=") == -1)
+            if (trackingUrl.IndexOf("serial=") == -1 && trackingUrl.IndexOf("sn=") == -1)
             {
                 param += "&" + serialParamName + "=" + this.SerialParam;
             }
@@ -163,17 +163,17 @@ namespace InstUI.SoftwareInstallLibrary
 
             // When the URL had no query yet, the leading ampersand is dropped right after the
             // question mark.
-            if (ret.EndsWith("?"))
+            if (trackingUrl.EndsWith("?"))
             {
                 param = param.Substring(1);
             }
 
             if (!string.IsNullOrEmpty(param))
             {
-                ret += param;
+                trackingUrl += param;
             }
 
-            return ret;
+            return trackingUrl;
         }
 
         /// <summary>
