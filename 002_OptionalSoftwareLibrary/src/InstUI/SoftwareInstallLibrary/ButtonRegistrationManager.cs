@@ -219,7 +219,7 @@ namespace InstUI.SoftwareInstallLibrary
                 return ipaddress;
             }
 
-            string res = string.Empty;
+            string address = string.Empty;
             try
             {
                 foreach (IPAddress adr in Dns.GetHostEntry(nodename).AddressList)
@@ -228,7 +228,7 @@ namespace InstUI.SoftwareInstallLibrary
                     // string is returned.
                     if (adr.AddressFamily.ToString().Equals(ProtocolFamily.InterNetwork.ToString()))
                     {
-                        res = adr.ToString();
+                        address = adr.ToString();
                         break;
                     }
                 }
@@ -238,7 +238,7 @@ namespace InstUI.SoftwareInstallLibrary
                 ExportLogManager.WriteLog("Err GetIPAddress : " + err.ToString());
             }
 
-            return res;
+            return address;
         }
     }
 }
