@@ -51,9 +51,9 @@ namespace InstUI.ViewModel
             // Without a lang path the list is not built.
             if (SettingPath.ContainsKey("lang"))
             {
-                string[] path = Directory.GetFiles(SettingPath["lang"], "*.dat", SearchOption.AllDirectories);
+                string[] datFiles = Directory.GetFiles(SettingPath["lang"], "*.dat", SearchOption.AllDirectories);
                 List<LanguageInfo> list = new List<LanguageInfo>();
-                foreach (var DatItem in path)
+                foreach (var DatItem in datFiles)
                 {
                     IniFile ini = new IniFile(DatItem);
                     // LangID and LangIDEx are hexadecimal, and an optional 0x prefix is accepted,
@@ -66,7 +66,7 @@ namespace InstUI.ViewModel
                 }
                 // The list is ordered by display name with culture-sensitive comparison, so
                 // SelectIndex refers to this sorted order.
-                list.Sort((mca1, mca2) => string.Compare(mca1.Name, mca2.Name));
+                list.Sort((lang1, lang2) => string.Compare(lang1.Name, lang2.Name));
                 langList = new ObservableCollection<LanguageInfo>(list);
                 SelectIndex = SetIndex(list);
               
