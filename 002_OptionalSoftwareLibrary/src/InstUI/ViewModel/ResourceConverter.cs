@@ -17,18 +17,18 @@ namespace InstUI.ViewModel
         {
             // The bound value must be a string dictionary and the parameter a string; anything
             // else throws an invalid cast.
-            Dictionary<string, string> _value = (Dictionary<string, string>)value;
-            string _param = (string)parameter;
+            Dictionary<string, string> resources = (Dictionary<string, string>)value;
+            string key = (string)parameter;
 
-            string _result = null;
+            string text = null;
 
             // A missing key returns null instead of throwing, so the bound control shows no text.
-            if (_value.ContainsKey(_param))
+            if (resources.ContainsKey(key))
             {
-                _result = _value[_param];
+                text = resources[key];
             }
 
-            return _result;
+            return text;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
