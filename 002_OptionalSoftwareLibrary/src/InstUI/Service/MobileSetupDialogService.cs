@@ -1,12 +1,12 @@
 using InstUI.View.Dialog;
+using InstUI.ViewModel;
 using System.Windows;
 
-namespace InstUI.ViewModel
+namespace InstUI.Service
 {
     /// <summary>
     /// Opens the mobile setup picture (MobileSetupViewModel) as a dialog; the user closes it with
-    /// the title bar. It sits in InstUI.ViewModel because MobileSetupViewModel names it without a
-    /// using directive.
+    /// the title bar.
     /// </summary>
     public class MobileSetupDialogService
     {

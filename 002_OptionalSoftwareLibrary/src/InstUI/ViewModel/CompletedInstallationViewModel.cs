@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Printing;
 using FirmUpdateCheck.FirmUpdate;
 using InstUI.ExportLog;
+using InstUI.Service;
 using OptionalSoftwareLibrary;
 using SoftwareInstallLib;
 

@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.IO;
 using System.Drawing;
 using System.Windows.Interop;
+using InstUI.Service;
 
 namespace InstUI.ViewModel
 {
