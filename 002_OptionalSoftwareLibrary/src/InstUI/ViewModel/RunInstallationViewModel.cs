@@ -154,8 +154,7 @@ namespace InstUI.ViewModel
         public void InstallMain(BackgroundWorker worker)
         {
             // Number of selected features, used to split the 100 percent progress evenly.
-            int featureCount = 1;
-            featureCount = MainViewModel.SelectedParam.featureSelected.Count;
+            int featureCount = MainViewModel.SelectedParam.featureSelected.Count;
 
             //インストール実行前にProductのインストールチェックで起動している可能性がある実行ファイルを強制終了しておく
             CloseApplication.CloseControlCente4();
